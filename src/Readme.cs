@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// Asset data: an icon, a title, and sections with a heading, text and an optional link.
+/// </summary>
+public class Readme : ScriptableObject
+{
+    public Texture2D icon;
+    public string title;
+    public Section[] sections;
+    public bool loadedLayout;
+
+    [System.Serializable]
+    public class Section
+    {
+        public string heading, text, linkText, url;
+    }
+}
