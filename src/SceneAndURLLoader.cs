@@ -3,15 +3,15 @@ using UnityEngine.SceneManagement;
 
 public class SceneAndURLLoader : MonoBehaviour
 {
-    PauseMenu m_PauseMenu;
+    PauseManager m_PauseMenu;
     private void Awake()
     {
-        // Needs a PauseMenu on a child object, because SceneLoad calls it before loading.
-        m_PauseMenu = GetComponentInChildren<PauseMenu>();
+        // Needs a PauseManager on a child object, because SceneLoad calls it before loading.
+        m_PauseMenu = GetComponentInChildren<PauseManager>();
     }
     public void SceneLoad(string sceneName)
     {
-        m_PauseMenu.MenuOff();
+        m_PauseMenu.ResumeTime();
         SceneManager.LoadScene(sceneName);
     }
 

@@ -1,0 +1,111 @@
+// The level's objects as its scene would hold them, built from the project's own classes. The start uses
+// them, and so do the tests.
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Level
+{
+    public static int Layer(string name) => LayerMask.NameToLayer(name);
+
+    public static GameObject Obj(string name, GameObject parent = null, Vector3 position = default, int layer = 0)
+    {
+        var go = new GameObject(name) { layer = layer };
+        if (parent != null) go.transform.SetParent(parent.transform, false);
+        go.transform.localPosition = position;
+        return go;
+    }
+
+    /// <summary>Adds a component and sets its serialized fields, as the scene file does.</summary>
+    public static T Add<T>(this GameObject go, params (string field, object value)[] fields) where T : Component
+    {
+        T c = go.AddComponent<T>();
+        foreach (var (field, value) in fields) c.Set(field, value);
+        return c;
+    }
+
+    public static AudioClip Clip(float seconds) => AudioClip.Create("clip", (int)(seconds * 44100), 1, 44100, false);
+    public static AudioSource Sound(GameObject parent, string name, float seconds = 0.5f) => Obj(name, parent).Add<AudioSource>(("clip", Clip(seconds)));
+    public static Text Label(GameObject parent, string name) => Obj(name, parent).Add<Text>();
+    public static Image Bar(GameObject parent, string name, float fill = 1)
+    {
+        var image = Obj(name, parent).Add<Image>();
+        image.fillAmount = fill;
+        return image;
+    }
+
+    /// <summary>An empty effect prefab (particles, explosions, impacts).</summary>
+    public static GameObject Effect(string name)
+    {
+        var prefab = Host.Prefab(name);
+        prefab.Add<ParticleSystem>();
+        return prefab;
+    }
+
+    /// <summary>A gun in a player's hand: hitscan by default, with its muzzle, trail and impact.</summary>
+    public static Gun Weapon(GameObject parent, int id, Gun.ShotType type = Gun.ShotType.HITSCAN, float damage = 10)
+    {
+        var go = Obj("Gun" + id, parent, new Vector3(0.3f, -0.2f, 0.5f), Layer("Player"));
+        var end = Obj("CannonEnd", go, new Vector3(0, 0, 0.5f), go.layer);
+        var line = Host.Prefab("Trail");
+        line.Add<LineRendererShot>(("line", line.Add<LineRenderer>()));
+        var gun = go.Add<Gun>(("ID", id), ("maxDmg", damage), ("shotType", type), ("attackSpeed", 0.2f), ("cannonEnd", end.transform),
+            ("muzzleFalsh", end.Add<ParticleSystem>()), ("impact", Effect("Impact").GetComponent<ParticleSystem>()),
+            ("linePrefab", line.GetComponent<LineRendererShot>()), ("gunSource", go.Add<AudioSource>()), ("gunSound", Clip(0.3f)),
+            ("anim", go.Add<Animator>()));
+        return gun;
+    }
+
+    /// <summary>
+    /// The player: rigidbody and capsule on the Player layer, its camera with the guns and the melee
+    /// hitbox, the HUD and the sounds. gunIds are the slots' Gun IDs; allGuns the guns a save can give.
+    /// </summary>
+    public static PlayerManager Player(GameObject root, int[] gunIds = null, List<GameObject> allGuns = null)
+    {
+        root.tag = "Player";
+        root.layer = Layer("Player");
+        var rigid = root.Add<Rigidbody>(("mass", 1f));
+        var capsule = root.Add<CapsuleCollider>(("radius", 0.5f), ("height", 2f));
+        var camera = Obj("Camera", root, new Vector3(0, 0.81f, 0), root.layer);
+        camera.tag = "MainCamera";
+        camera.Add<Camera>();
+        var guns = new List<GameObject>();
+        foreach (int id in gunIds ?? new[] { 0, -1 }) guns.Add(Weapon(camera, id).gameObject);
+
+        var hud = Obj("HUD", root);
+        var melee = Obj("MeleeCollider", camera, new Vector3(0, 0, 1), root.layer);
+        var meleeBox = melee.Add<BoxCollider>(("isTrigger", true), ("size", new Vector3(1.5f, 1.5f, 2f)), ("enabled", false));
+        var whiteScreen = Obj("WhiteScreen", hud);
+        whiteScreen.SetActive(false);
+        var hurt = Obj("HurtBorder", hud).Add<Image>(("color", new Color(1, 1, 1, 0)));
+        var manager = root.Add<PlayerManager>(("hpBar", Bar(hud, "HpBar")), ("staminaBar", Bar(hud, "StaminaBar")),
+            ("noteBar", Bar(hud, "NoteBar", 0)), ("notePanel", Obj("NotePanel", hud)), ("scoreText", Label(hud, "ScoreText")),
+            ("noteText", Label(hud, "NoteText")), ("anim", root.Add<Animator>()), ("hurtBorderImage", hurt),
+            ("HPUI", Obj("HPUI", hud)), ("DeathUI", Obj("DeathUI", hud)), ("camera", camera), ("playerSound", Sound(root, "PlayerSound")),
+            ("playerPunchSound", Sound(root, "PunchSound")), ("playerStruckSound", Sound(root, "StruckSound")),
+            ("rigid", rigid), ("guns", guns), ("allGuns", allGuns ?? new List<GameObject>()), ("meleeDamage", 10f));
+        melee.Add<MeleeSendBack>(("manager", manager), ("whiteScreenDisplay", whiteScreen), ("collider", meleeBox));
+
+        var feet = Obj("Feet", root, new Vector3(0, -1, 0));
+        var dash = Obj("DashParticle", root);
+        dash.SetActive(false);
+        root.Add<PlayerMovementController>(("rigid", rigid), ("collider", capsule), ("dashParticle", dash), ("playerTransform", root.transform),
+            ("jumpForce", 6f), ("speed", 10f), ("manager", manager), ("slamPrefab", Effect("Slam")), ("anim", manager.Get<Animator>("anim")),
+            ("feetPos", feet.transform), ("footSounds", Sound(root, "FootSounds")), ("slideSoundSource", Sound(root, "SlideSound")),
+            ("dashSoundSource", Sound(root, "DashSound")), ("fallingSoundSource", Sound(root, "FallingSound")),
+            ("slamSound", Clip(0.5f)), ("jumpSound", Clip(0.3f)), ("landingSound", Clip(0.3f)), ("footStepSound", Clip(0.3f)));
+        return manager;
+    }
+
+    /// <summary>Reads a serialized field by name, as the inspector shows it.</summary>
+    public static T Get<T>(this object target, string field)
+    {
+        for (var t = target.GetType(); t != null; t = t.BaseType)
+        {
+            var f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public |
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+            if (f != null) return (T)f.GetValue(target);
+        }
+        throw new System.ArgumentException(target.GetType().Name + " has no field " + field);
+    }
+}

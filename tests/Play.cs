@@ -1,0 +1,38 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>The engine is global state: every test starts from a reset stand-in.</summary>
+public abstract class Play : IDisposable
+{
+    protected Play() => Host.Reset();
+
+    /// <summary>A script's exception is logged, as Unity does; no test expects one.</summary>
+    public virtual void Dispose() => Assert.Empty(Host.Errors);
+
+    /// <summary>Holds a key for one frame, then lets it go for one.</summary>
+    protected static void Press(KeyCode key)
+    {
+        Host.Key(key);
+        Host.Frame();
+        Host.Key(key, false);
+        Host.Frame();
+    }
+
+    protected static void Click(int button)
+    {
+        Host.MouseButton(button);
+        Host.Frame();
+        Host.MouseButton(button, false);
+        Host.Frame();
+    }
+
+    protected static PlayerManager ScenePlayer(int[] gunIds = null)
+    {
+        PlayerManager player = null;
+        Host.Load(() => player = Level.Player(Level.Obj("Player"), gunIds));
+        return player;
+    }
+}
