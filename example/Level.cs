@@ -97,6 +97,45 @@ public static class Level
         return manager;
     }
 
+    /// <summary>Solid ground: a box whose top is at y = 0.</summary>
+    public static GameObject Floor(float size = 100)
+    {
+        var floor = Obj("Floor", null, new Vector3(0, -0.5f, 0));
+        floor.Add<BoxCollider>(("size", new Vector3(size, 1, size)));
+        return floor;
+    }
+
+    /// <summary>A box trigger zone.</summary>
+    public static GameObject Zone(string name, Vector3 position, float size = 2)
+    {
+        var zone = Obj(name, null, position);
+        zone.Add<BoxCollider>(("isTrigger", true), ("size", Vector3.one * size));
+        return zone;
+    }
+
+    /// <summary>
+    /// An enemy standing at position: its agent, a ragdoll of two body parts (Body, Head) with colliders and
+    /// rigidbodies on the Enemy layer, blood and death effects, and its sounds.
+    /// </summary>
+    public static EnemyManager Enemy(GameObject root, float hp = 50, string tag = "Enemy")
+    {
+        root.tag = tag;
+        root.layer = Layer("Enemy");
+        var rigid = root.Add<Rigidbody>();
+        var agent = root.Add<UnityEngine.AI.NavMeshAgent>(("speed", 3f), ("stoppingDistance", 1.5f));
+        var manager = root.Add<EnemyManager>(("anim", root.Add<Animator>()), ("BloodDrop", Effect("BloodDrop").GetComponent<ParticleSystem>()),
+            ("hp", hp), ("deathTimer", 10f), ("sound", Sound(root, "DeathSound")), ("rightFootsound", Sound(root, "RightFoot")),
+            ("leftFootsound", Sound(root, "LeftFoot")), ("spawnSound", Sound(root, "SpawnSound")), ("deathParticle", Effect("DeathParticle")),
+            ("rigid", rigid), ("agent", agent));
+        var body = Obj("Body", root, new Vector3(0, 1, 0), root.layer);
+        body.Add<BoxCollider>(("size", new Vector3(0.6f, 1f, 0.4f)));
+        var head = Obj("Head", root, new Vector3(0, 1.8f, 0), root.layer);
+        head.Add<SphereCollider>(("radius", 0.25f));
+        foreach (var part in new[] { body, head })
+            part.Add<BodyPartManager>(("bloodParticle", Effect("Blood")), ("manager", manager), ("rigid", part.Add<Rigidbody>()));
+        return manager;
+    }
+
     /// <summary>Reads a serialized field by name, as the inspector shows it.</summary>
     public static T Get<T>(this object target, string field)
     {
