@@ -42,6 +42,9 @@ public static class Level
         return prefab;
     }
 
+    /// <summary>A gun's animator: Idle, then Shoot (and None, which restarts it) back to Idle.</summary>
+    public static AnimatorController GunController() => new AnimatorController("Idle").State("Shoot", 0.2f).State("None", 0.01f);
+
     /// <summary>A gun in a player's hand: hitscan by default, with its muzzle, trail and impact.</summary>
     public static Gun Weapon(GameObject parent, int id, Gun.ShotType type = Gun.ShotType.HITSCAN, float damage = 10)
     {
@@ -52,7 +55,7 @@ public static class Level
         var gun = go.Add<Gun>(("ID", id), ("maxDmg", damage), ("shotType", type), ("attackSpeed", 0.2f), ("cannonEnd", end.transform),
             ("muzzleFalsh", end.Add<ParticleSystem>()), ("impact", Effect("Impact").GetComponent<ParticleSystem>()),
             ("linePrefab", line.GetComponent<LineRendererShot>()), ("gunSource", go.Add<AudioSource>()), ("gunSound", Clip(0.3f)),
-            ("anim", go.Add<Animator>()));
+            ("anim", go.Add<Animator>(("runtimeAnimatorController", GunController()))));
         return gun;
     }
 
@@ -80,11 +83,12 @@ public static class Level
         var hurt = Obj("HurtBorder", hud).Add<Image>(("color", new Color(1, 1, 1, 0)));
         var manager = root.Add<PlayerManager>(("hpBar", Bar(hud, "HpBar")), ("staminaBar", Bar(hud, "StaminaBar")),
             ("noteBar", Bar(hud, "NoteBar", 0)), ("notePanel", Obj("NotePanel", hud)), ("scoreText", Label(hud, "ScoreText")),
-            ("noteText", Label(hud, "NoteText")), ("anim", root.Add<Animator>()), ("hurtBorderImage", hurt),
+            ("noteText", Label(hud, "NoteText")),
+            ("anim", root.Add<Animator>(("runtimeAnimatorController", new AnimatorController("Idle").State("Punch", 0.3f).State("Dead", 1, loop: true)))), ("hurtBorderImage", hurt),
             ("HPUI", Obj("HPUI", hud)), ("DeathUI", Obj("DeathUI", hud)), ("camera", camera), ("playerSound", Sound(root, "PlayerSound")),
             ("playerPunchSound", Sound(root, "PunchSound")), ("playerStruckSound", Sound(root, "StruckSound")),
             ("rigid", rigid), ("guns", guns), ("allGuns", allGuns ?? new List<GameObject>()), ("meleeDamage", 10f));
-        melee.Add<MeleeSendBack>(("manager", manager), ("whiteScreenDisplay", whiteScreen), ("collider", meleeBox));
+        manager.Set("meleeCollider", melee.Add<MeleeSendBack>(("manager", manager), ("whiteScreenDisplay", whiteScreen), ("collider", meleeBox)));
 
         var feet = Obj("Feet", root, new Vector3(0, -1, 0));
         var dash = Obj("DashParticle", root);

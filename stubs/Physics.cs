@@ -281,8 +281,8 @@ namespace UnityEngine
 
         static bool SegmentContact(Vector3 s0, Vector3 s1, float radius, Collider other, float sign, out Vector3 normal, out float depth, out Vector3 point)
         {
-            float lo = 0, hi = 1;
-            for (int i = 0; i < 40; i++)
+            float lo = 0, hi = (s1 - s0).sqrMagnitude < 1e-12f ? 0 : 1;
+            for (int i = 0; i < 40 && hi > lo; i++)
             {
                 float m1 = lo + (hi - lo) / 3, m2 = hi - (hi - lo) / 3;
                 if (other.Distance(Vector3.Lerp(s0, s1, m1)) < other.Distance(Vector3.Lerp(s0, s1, m2))) hi = m2; else lo = m1;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -135,5 +136,177 @@ public class LevelTests : Play
         Assert.True(hidden.activeSelf);
         Assert.Equal("OUT", status.text);
         Assert.False(mark.enabled);
+    }
+
+    static Animator DoorAnimator(GameObject go) => go.Add<Animator>(("runtimeAnimatorController",
+        new AnimatorController("Closed").State("Open", 0.5f, true).State("Close", 0.5f, next: "Closed")));
+
+    static void Walk(KeyCode key, float seconds)
+    {
+        Host.Key(key);
+        Host.Run(seconds);
+        Host.Key(key, false);
+        Host.Run(0.1f);
+    }
+
+    [Fact]
+    public void J21_WavesAndLockedDoors()
+    {
+        Arena(0);
+        EnemyManager[] enemies = null;
+        Wave first = null, second = null;
+        WaveManager waves = null;
+        Animator door = null, gate = null, hatch = null;
+        GameObject sprite = null, crate = null;
+        Host.Load(() =>
+        {
+            enemies = new[] { 20, 22, 24 }.Select(z => Level.Enemy(Level.Obj("Enemy", null, new Vector3(0, 0, z)))).ToArray();
+            first = Level.Obj("Wave0").Add<Wave>(("enemiesOfTheWave", enemies.Take(2)), ("spawnParticle", Level.Effect("Spawn")));
+            second = Level.Obj("Wave1").Add<Wave>(("enemiesOfTheWave", enemies.Skip(2)), ("spawnParticle", Level.Effect("Spawn")));
+            waves = Level.Zone("WaveTrigger", new Vector3(0, 1, 4)).Add<WaveManager>(("waves", new[] { first, second }));
+            var doorObject = Level.Zone("Door", new Vector3(0, 1, -4));
+            sprite = Level.Obj("Lock1", doorObject);
+            sprite.Add<SpriteRenderer>();
+            Level.Obj("Lock2", doorObject).Add<SpriteRenderer>();
+            door = DoorAnimator(doorObject);
+            doorObject.Add<AutoDoor>(("anim", door), ("managers", new[] { waves }), ("killLock", true), ("killLockSprite1", sprite),
+                ("killLockSprite2", doorObject.transform.Find("Lock2").gameObject));
+            gate = DoorAnimator(Level.Obj("Gate"));
+            gate.gameObject.Add<OpenWhenAllAreKilled>(("anim", gate), ("managers", new[] { waves }));
+            crate = Level.Obj("Crate");
+            hatch = DoorAnimator(Level.Obj("Hatch"));
+            hatch.gameObject.Add<OpenDoorWhenAllEntitiesDestroyed>(("anim", hatch), ("managers", new[] { crate }));
+        });
+        Host.Frame();
+        Assert.All(enemies, e => Assert.False(e.gameObject.activeInHierarchy));
+        Assert.False(first.gameObject.activeSelf);
+        Assert.True(sprite.GetComponent<SpriteRenderer>().enabled);
+
+        Walk(KeyCode.W, 0.35f);
+        Host.Run(0.2f);
+        Assert.True(first.gameObject.activeSelf);
+        Assert.True(enemies[0].gameObject.activeInHierarchy);
+        Assert.True(enemies[1].gameObject.activeInHierarchy);
+        Assert.False(enemies[2].gameObject.activeInHierarchy);
+
+        foreach (var e in enemies.Take(2)) e.TakeDamage(e.transform.position, 100, new List<string>(), 0);
+        Host.Run(0.3f);
+        Assert.False(first.gameObject.activeSelf);
+        Assert.True(enemies[2].gameObject.activeInHierarchy);
+        Walk(KeyCode.S, 0.8f);
+        Assert.True(door.GetCurrentAnimatorStateInfo(0).IsName("Closed"));
+        Walk(KeyCode.W, 0.8f);
+
+        enemies[2].TakeDamage(Vector3.zero, 100, new List<string>(), 0);
+        Host.Run(0.1f);
+        Assert.True(waves == null);
+        Assert.False(sprite.GetComponent<SpriteRenderer>().enabled);
+        Assert.True(gate.GetCurrentAnimatorStateInfo(0).IsName("Open"));
+        Assert.True(hatch.GetCurrentAnimatorStateInfo(0).IsName("Closed"));
+        Walk(KeyCode.S, 0.8f);
+        Assert.True(door.GetCurrentAnimatorStateInfo(0).IsName("Open"));
+        Walk(KeyCode.W, 0.8f);
+        Assert.False(door.GetCurrentAnimatorStateInfo(0).IsName("Open"));
+
+        Object.Destroy(crate);
+        Host.Run(0.1f);
+        Assert.True(hatch.GetCurrentAnimatorStateInfo(0).IsName("Open"));
+    }
+
+    [Fact]
+    public void J23_PressurePlateDoor()
+    {
+        Animator plate = null, doorAnim = null;
+        Door door = null;
+        GameObject box = null;
+        Host.Load(() =>
+        {
+            doorAnim = Level.Obj("Door").Add<Animator>(("runtimeAnimatorController", new AnimatorController("Closed", 0.5f)));
+            door = doorAnim.gameObject.Add<Door>(("anim", doorAnim));
+            plate = Level.Obj("Plate").Add<Animator>();
+            plate.gameObject.Add<PressurePlate>(("toOpen", door), ("anim", plate));
+            box = Level.Obj("Box", null, new Vector3(0, 0.5f, 0));
+            box.tag = "Boite";
+            box.Add<BoxCollider>(("size", Vector3.one * 0.5f));
+        });
+        Host.Frame();
+        Assert.True(plate.GetBool("Down"));
+        Assert.True(door.opening);
+        Assert.False(doorAnim.GetBool("Found"));
+        Host.Run(0.5f);
+        Assert.True(doorAnim.GetBool("Found"));
+
+        box.tag = "Untagged";
+        Host.Run(0.05f);
+        Assert.False(plate.GetBool("Down"));
+        Assert.False(doorAnim.GetBool("Found"));
+    }
+
+    [Fact]
+    public void J27_ShopAndGuns()
+    {
+        PlayerPrefs.SetFloat("Points", 500);
+        var gunHolder = Host.Prefab("Guns");
+        var shotgun = Level.Weapon(gunHolder, 0).gameObject;
+        GameObject prompt = null, pedestal = null;
+        AudioSource music = null;
+        ShopBuyPanel panel = null;
+        GunInfo cheap = null, dear = null;
+        Text money = null;
+        Host.Load(() =>
+        {
+            Level.Floor();
+            Player = Level.Player(Level.Obj("Player", null, new Vector3(0, 1, 0)), new[] { -1, -1 }, new List<GameObject> { shotgun });
+            var ui = Level.Obj("ShopUI");
+            GameObject Button(string name) { var b = Level.Obj(name, ui); b.SetActive(false); return b; }
+            panel = ui.Add<ShopBuyPanel>(("text", Level.Label(ui, "Text")), ("anim", DoorAnimator(ui)), ("nameText", Level.Label(ui, "Name")),
+                ("image", Level.Bar(ui, "Image")), ("buttonSlot1", Button("Slot1")), ("buttonSlot2", Button("Slot2")), ("buyButton", Button("Buy")));
+            cheap = Level.Obj("ShotgunInfo", ui).Add<GunInfo>(("costDisplay", Level.Label(ui, "Cost1")), ("description", "Twelve pellets"),
+                ("name", "Shotgun"), ("cost", 300), ("gunPrefab", shotgun));
+            dear = Level.Obj("RailInfo", ui).Add<GunInfo>(("costDisplay", Level.Label(ui, "Cost2")), ("description", "A rail"), ("name", "Rail"), ("cost", 1000));
+            money = Level.Label(ui, "Money");
+            money.gameObject.Add<MoneyPanel>(("text", money));
+            var shop = Level.Obj("Shop", null, new Vector3(0, 1, 2.5f));
+            prompt = Level.Obj("Prompt", shop);
+            music = Level.Sound(shop, "ShopMusic", 30);
+            shop.Add<OpenShop>(("anim", shop.Add<Animator>()), ("textOpen", prompt), ("shopMusic", music), ("shopBuyPanel", panel));
+            var zone = Level.Zone("Pedestal", new Vector3(0, 1, -5));
+            pedestal = Level.Obj("Stand", zone);
+            zone.Add<givePlayerGuns>(("pedestal", pedestal), ("gunTogive", shotgun), ("gun", Level.Obj("ShownGun", zone)));
+        });
+        Host.Run(0.1f);
+        Assert.True(music.isPlaying);
+        Assert.True(prompt.activeSelf);
+        Host.Key(KeyCode.F);
+        Host.Run(0.1f);
+        Host.Key(KeyCode.F, false);
+        Assert.Equal(0, Time.timeScale);
+        Assert.Equal(CursorLockMode.None, Cursor.lockState);
+        Assert.True(panel.Get<Animator>("anim").GetCurrentAnimatorStateInfo(0).IsName("Open"));
+
+        panel.OpenWeaponPanel(cheap);
+        Assert.Equal("Shotgun", panel.Get<Text>("nameText").text);
+        Assert.Equal("Twelve pellets", panel.Get<Text>("text").text);
+        Assert.True(panel.Get<GameObject>("buyButton").activeSelf);
+        panel.BuyGun();
+        Host.Run(0.05f);
+        Assert.Equal(200, PlayerPrefs.GetFloat("Points"));
+        Assert.True(cheap.bought);
+        Assert.True(panel.Get<GameObject>("buttonSlot1").activeSelf);
+        Assert.False(panel.Get<GameObject>("buyButton").activeSelf);
+        Assert.Equal("200 P", money.text);
+        panel.EquipGun(1);
+        panel.OpenWeaponPanel(dear);
+        panel.BuyGun();
+        Host.Frame();
+        Assert.Equal(200, PlayerPrefs.GetFloat("Points"));
+        Assert.False(dear.bought);
+        Assert.Equal("Gun2", Player.guns[1].name);
+        Assert.Equal(0, Player.guns[1].GetComponent<Gun>().ID);
+
+        panel.ResumeTime();
+        Walk(KeyCode.S, 0.6f);
+        Assert.Equal(0, Player.guns[0].GetComponent<Gun>().ID);
+        Assert.True(pedestal == null);
     }
 }

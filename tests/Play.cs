@@ -29,6 +29,24 @@ public abstract class Play : IDisposable
         Host.Frame();
     }
 
+    protected PlayerManager Player;
+    protected EnemyManager Enemy;
+
+    /// <summary>Floor, the player at the origin facing +z, an enemy straight ahead at enemyZ (none at 0).</summary>
+    protected void Arena(float enemyZ, Action<GameObject> arm = null, int[] guns = null, float enemyY = 0.8f)
+    {
+        Host.Load(() =>
+        {
+            Level.Floor();
+            Player = Level.Player(Level.Obj("Player", null, new Vector3(0, 1, 0)), guns);
+            arm?.Invoke(Player.guns[0]);
+            if (enemyZ > 0) Enemy = Level.Enemy(Level.Obj("Enemy", null, new Vector3(0, enemyY, enemyZ)));
+        });
+        Host.Frame();
+    }
+
+    protected static T[] All<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectsOfType<T>();
+
     protected static PlayerManager ScenePlayer(int[] gunIds = null)
     {
         PlayerManager player = null;

@@ -47,4 +47,71 @@ public class PlayerTests : Play
         Press(KeyCode.E);
         Assert.Equal(player.guns[0], Active());
     }
+
+    [Fact]
+    public void J7_Movement()
+    {
+        GameObject crate = null, box = null;
+        Arena(0);
+        var controller = Player.GetComponent<PlayerMovementController>();
+        var feet = controller.Get<AudioSource>("footSounds");
+        Transform body = Player.transform;
+        Host.Run(0.3f);
+        Assert.True(controller.isGrounded);
+        Assert.Equal(1, body.position.y, 1);
+
+        Host.Key(KeyCode.W);
+        Host.Run(0.5f);
+        Assert.Equal(controller.Get<AudioClip>("footStepSound"), feet.clip);
+        Host.Key(KeyCode.W, false);
+        Host.Frame();
+        Assert.InRange(body.position.z, 4.5f, 5.5f);
+
+        Press(KeyCode.Space);
+        Assert.Equal(controller.Get<AudioClip>("jumpSound"), feet.clip);
+        Host.Run(0.2f);
+        Assert.True(body.position.y > 1.5f);
+        Host.Run(1);
+        Assert.Equal(controller.Get<AudioClip>("landingSound"), feet.clip);
+
+        float z = body.position.z;
+        Press(KeyCode.LeftShift);
+        Host.Run(0.2f);
+        Assert.Equal(67, Player.stamina);
+        Assert.InRange(body.position.z - z, 3.5f, 5f);
+
+        z = body.position.z;
+        Host.Key(KeyCode.LeftControl);
+        Host.Run(0.3f);
+        Assert.Equal(20, Player.rigid.velocity.z, 1);
+        Host.Key(KeyCode.LeftControl, false);
+        Host.Run(0.1f);
+        Assert.InRange(body.position.z - z, 5.5f, 8f);
+        Assert.Equal(0, Player.rigid.velocity.z, 1);
+
+        Host.Run(3.5f);
+        Assert.Equal(100, Player.stamina);
+        Host.Load(() =>
+        {
+            crate = Level.Obj("Crate", null, body.position + new Vector3(2, 0.5f, 0));
+            crate.Add<BoxCollider>();
+            crate.Add<DestructibleEnvironement>(("destroySound", Level.Sound(null, "Crash")));
+            box = Level.Obj("Box", null, body.position + new Vector3(-2, -0.5f, 0));
+            box.Add<BoxCollider>();
+            box.Add<Rigidbody>();
+        });
+        Press(KeyCode.Space);
+        Host.Run(0.2f);
+        Host.Key(KeyCode.LeftControl);
+        Host.Frame();
+        Host.Run(0.1f);
+        Assert.Equal(1, body.position.y, 1);
+        Assert.Equal(34, Player.stamina);
+        Assert.True(crate == null);
+        Assert.True(box.GetComponent<Rigidbody>().velocity.x < -10);
+
+        Host.MouseMove(30, 0);
+        Host.Frame();
+        Assert.Equal(50, body.eulerAngles.y, 0);
+    }
 }
