@@ -315,6 +315,11 @@ namespace UnityEngine
             return true;
         }
 
+        static Vector3 Abs(Vector3 v) => new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z));
+        static bool Overlap(Bounds a, Bounds b) =>
+            Math.Abs(a.center.x - b.center.x) <= a.extents.x + b.extents.x && Math.Abs(a.center.y - b.center.y) <= a.extents.y + b.extents.y &&
+            Math.Abs(a.center.z - b.center.z) <= a.extents.z + b.extents.z;
+
         static (int, int) Key(Collider a, Collider b) => a.id < b.id ? (a.id, b.id) : (b.id, a.id);
 
         /// <summary>Sends a physics message to the collider's object and to its rigidbody's, if that is another.</summary>
@@ -329,7 +334,9 @@ namespace UnityEngine
         /// <summary>One fixed step: bodies move (swept, pushed out of solid colliders), then collision and trigger messages.</summary>
         internal static void Simulate(float dt)
         {
-            var colliders = Colliders();
+            var colliders = Colliders().ToArray();
+            var bodyOf = colliders.ToDictionary(c => c, c => c.attachedRigidbody);
+            var boxes = colliders.ToDictionary(c => c, c => c.bounds);
             var contacts = new Dictionary<(int, int), (Collider, Collider, Vector3, Vector3)>();
             var bodies = Engine.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody>()).ToArray();
             foreach (var body in bodies)
@@ -338,10 +345,12 @@ namespace UnityEngine
                 if (body.isKinematic) { body.pending = Vector3.zero; continue; }
                 body.velocity += body.pending + (body.useGravity ? gravity * dt : Vector3.zero);
                 body.pending = Vector3.zero;
-                var own = colliders.Where(c => !c.isTrigger && c.Live && c.attachedRigidbody == body).ToArray();
-                var others = colliders.Where(c => !c.isTrigger && c.attachedRigidbody != body).ToArray();
-                float size = own.Length == 0 ? 1 : own.Min(c => Mathf.Min(c.bounds.size.x, Mathf.Min(c.bounds.size.y, c.bounds.size.z)));
-                int steps = Mathf.Clamp((int)Math.Ceiling((body.velocity * dt).magnitude / Mathf.Max(size * 0.4f, 0.01f)), 1, 200);
+                var own = colliders.Where(c => !c.isTrigger && bodyOf[c] == body).ToArray();
+                Vector3 move = body.velocity * dt;
+                var sweep = own.Select(c => boxes[c]).Select(b => new Bounds(b.center + move / 2, b.size + Abs(move) + Vector3.one * 0.1f)).ToArray();
+                var others = colliders.Where(c => !c.isTrigger && bodyOf[c] != body && sweep.Any(b => Overlap(b, boxes[c]))).ToArray();
+                float size = own.Length == 0 ? 1 : own.Min(c => Mathf.Min(boxes[c].size.x, Mathf.Min(boxes[c].size.y, boxes[c].size.z)));
+                int steps = others.Length == 0 ? 1 : Mathf.Clamp((int)Math.Ceiling(move.magnitude / Mathf.Max(size * 0.4f, 0.01f)), 1, 200);
                 for (int i = 0; i < steps; i++)
                 {
                     body.transform.position += body.velocity * dt / steps;
@@ -366,15 +375,16 @@ namespace UnityEngine
                 Tell(b, "OnCollisionEnter", new Collision { collider = a, contact = new ContactPoint { point = p, normal = -n } });
             }
 
-            var live = Colliders().ToArray();
+            var live = colliders.Where(c => c.Live).ToArray();
+            boxes = live.ToDictionary(c => c, c => c.bounds);
             var current = new Dictionary<(int, int), (Collider, Collider)>();
             for (int i = 0; i < live.Length; i++)
                 for (int j = i + 1; j < live.Length; j++)
                 {
                     Collider a = live[i], b = live[j];
                     if (!a.isTrigger && !b.isTrigger) continue;
-                    Rigidbody ba = a.attachedRigidbody, bb = b.attachedRigidbody;
-                    if ((ba == null && bb == null) || ba == bb) continue;
+                    Rigidbody ba = bodyOf[a], bb = bodyOf[b];
+                    if ((ba == null && bb == null) || ba == bb || !Overlap(boxes[a], boxes[b])) continue;
                     if (Contact(a, b, out _, out _, out _)) current[Key(a, b)] = (a, b);
                 }
             foreach (var (key, (a, b)) in current)
