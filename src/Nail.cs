@@ -20,7 +20,7 @@ public class Nail : MonoBehaviour
     void Start()
     {
         // Unstuck nails are removed after 10 seconds.
-        StartCoroutine(DestroyNail(10));
+        StartCoroutine("DestroyNail", 10f);
         if (collider == null)
             collider = GetComponent<Collider>();
         if (rigid == null)

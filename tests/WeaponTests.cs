@@ -278,4 +278,57 @@ public class WeaponTests : Play
         Assert.True(tossed.transform.position.z > start.z + 1 && tossed.transform.position.y > start.y);
         Assert.NotEqual(0, tossed.transform.eulerAngles.x);
     }
+
+    [Fact]
+    public void J10_NailsAndMagnets()
+    {
+        GameObject wall = null;
+        MagnetShot magnets = null;
+        Arena(8, gun =>
+        {
+            var g = gun.GetComponent<Gun>().Set("shotType", Gun.ShotType.NAIL).Set("nailPrefab", Prefabs.Nail()).Set("maxDmg", 3f).Set("attackSpeed", 0.5f);
+            var magnet = Host.Prefab("Magnet");
+            magnet.Add<Magnet>(("NailTarget", Level.Obj("Target", magnet).transform));
+            magnets = gun.Add<MagnetShot>(("prefabMagnet", magnet), ("cannonEnd", gun.transform.Find("CannonEnd")), ("linePrefab", g.Get<LineRendererShot>("linePrefab")));
+            wall = Level.Obj("Wall", null, new Vector3(-6, 2, 0));
+            wall.Add<BoxCollider>(("size", new Vector3(1, 4, 10)));
+        }, enemyY: 0.3f);
+        Enemy.GetComponent<UnityEngine.AI.NavMeshAgent>().speed = 0;
+        Click(0);
+        Host.Run(0.25f);
+        var stuck = All<Nail>().Single();
+        Assert.Equal("Body", stuck.transform.parent.name);
+        Assert.Equal(47, Enemy.GetHp());
+
+        Host.MouseMove(-54, 0);
+        Click(1);
+        var placed = All<Magnet>().Single();
+        Assert.Equal(wall.transform, placed.transform.parent);
+        Host.MouseMove(108, 0);
+        Host.Run(0.3f);
+        Click(0);
+        var loose = All<Nail>().Single(n => n != stuck);
+        Host.Run(0.5f);
+        Assert.True(loose.transform.position.x < 10);
+
+        Host.Run(9.1f);
+        Assert.True(stuck != null && loose != null && placed != null);
+        Host.Run(0.6f);
+        Assert.True(stuck != null);
+        Assert.True(loose == null);
+        Assert.True(placed == null);
+
+        magnets.enabled = false;
+        var burst = Player.guns[0].Add<OverHeatBurst>(("nailPrefab", Prefabs.Nail()), ("cannonEnd", Player.guns[0].transform.Find("CannonEnd")),
+            ("MuzzleFlash", Level.Effect("Flash")), ("gunScript", Player.guns[0].GetComponent<Gun>()), ("gunSound", Level.Effect("Sound")));
+        Host.Frame();
+        Host.MouseButton(1);
+        Host.Run(0.5f);
+        Host.MouseButton(1, false);
+        Assert.False(Player.guns[0].GetComponent<Gun>().enabled);
+        Host.Run(0.5f);
+        Assert.Equal(58, All<Nail>().Length);
+        Assert.True(Player.guns[0].GetComponent<Gun>().enabled);
+        Assert.Equal(75, burst.Get<float>("chargeLevel"), 0);
+    }
 }
