@@ -17,10 +17,9 @@ public class CameraShake : MonoBehaviour
 
         while (elapsed <= duration)
         {
-            // Each frame jumps to a random x and y between -1 and 1 local units. The magnitude
-            // parameter does not scale it.
-            float x = UnityEngine.Random.Range(-1f, 1f);
-            float y = UnityEngine.Random.Range(-1f, 1f);
+            // Each frame jumps to a random x and y between -magnitude and magnitude local units.
+            float x = UnityEngine.Random.Range(-1f, 1f) * magnitude;
+            float y = UnityEngine.Random.Range(-1f, 1f) * magnitude;
 
             transform.localPosition = new Vector3(x, y, originalPos.z);
 

@@ -114,4 +114,32 @@ public class PlayerTests : Play
         Host.Frame();
         Assert.Equal(50, body.eulerAngles.y, 0);
     }
+
+    [Fact]
+    public void J5_CameraShake()
+    {
+        var player = ScenePlayer();
+        var camera = player.Get<GameObject>("camera").transform;
+        Host.Frame();
+        Time.timeScale = 0;
+        player.shakyCam(0.5f, 10);
+        var offsets = new List<Vector3>();
+        for (int i = 0; i < 20; i++) { Host.Frame(); offsets.Add(camera.localPosition - new Vector3(0, 0.81f, 0)); }
+        Assert.Contains(offsets, o => o.magnitude > 0.001f);
+        Assert.All(offsets, o => Assert.True(Mathf.Abs(o.x) <= 10 / 60f && Mathf.Abs(o.y) <= 10 / 60f && o.z == 0));
+        Host.Run(0.2f);
+        Assert.Equal(new Vector3(0, 0.81f, 0), camera.localPosition);
+
+        var shaken = Level.Obj("Shaken", null, new Vector3(0, 0.5f, -2)).AddComponent<CameraShake>();
+        shaken.StartCoroutine(shaken.Shake(0.1f, 0.5f));
+        Time.timeScale = 1;
+        for (int i = 0; i < 20; i++)
+        {
+            Host.Frame();
+            Vector3 p = shaken.transform.localPosition;
+            Assert.True(Mathf.Abs(p.x) <= 0.1f && Mathf.Abs(p.y) <= 0.1f && p.z == -2);
+        }
+        Host.Run(0.3f);
+        Assert.Equal(new Vector3(0, 0.5f, -2), shaken.transform.localPosition);
+    }
 }
