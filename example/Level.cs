@@ -140,6 +140,41 @@ public static class Level
         return manager;
     }
 
+    /// <summary>The end-of-level screen in the player's HUD: its counters, grades and animator.</summary>
+    public static EndLevelScreen EndScreen(PlayerManager player)
+    {
+        var ui = Obj("EndScreen", player.transform.Find("HUD").gameObject);
+        return ui.Add<EndLevelScreen>(("manager", player), ("timeFillAmount", 100f), ("timeText", Label(ui, "Time")),
+            ("killFillAmount", 100f), ("killText", Label(ui, "Kills")), ("styleFillAmount", 100f), ("styleText", Label(ui, "Style")),
+            ("styleNote", Label(ui, "StyleGrade")), ("timeNote", Label(ui, "TimeGrade")), ("killNote", Label(ui, "KillGrade")),
+            ("moneyGained", Label(ui, "Money")),
+            ("animator", ui.Add<Animator>(("runtimeAnimatorController", new AnimatorController("Hidden").State("EndScreen", 1, true)))));
+    }
+
+    /// <summary>The player prefab that StartPos spawns, with the guns a save can give (allGuns, by ID).</summary>
+    public static GameObject PlayerPrefab()
+    {
+        var holder = Host.Prefab("Guns");
+        var allGuns = new List<GameObject> { Weapon(holder, 0).gameObject, Weapon(holder, 1, damage: 20).gameObject };
+        var prefab = Host.Prefab("Player");
+        EndScreen(Player(prefab, null, allGuns));
+        return prefab;
+    }
+
+    /// <summary>
+    /// The level's scene: the floor, the start point that spawns the player, one enemy, a checkpoint at
+    /// z = 20 and the end of the level at z = 30, with the level's timer and enemy list.
+    /// </summary>
+    public static void Scene(GameObject playerPrefab)
+    {
+        Floor();
+        Obj("StartPos", null, new Vector3(0, 1, 0)).Add<StartPos>(("playerPrefab", playerPrefab));
+        var enemy = Enemy(Obj("Enemy", null, new Vector3(4, 0, 12)), 30);
+        Zone("CheckPoint", new Vector3(0, 1, 20)).Add<CheckPoint>();
+        Zone("EndOfLevel", new Vector3(0, 1, 30)).Add<EndOfLevelArea>();
+        Obj("LevelInfo").Add<LevelInfoStockage>(("timer", 60f), ("enemies", new[] { enemy.gameObject }));
+    }
+
     /// <summary>Reads a serialized field by name, as the inspector shows it.</summary>
     public static T Get<T>(this object target, string field)
     {

@@ -141,14 +141,6 @@ public class LevelTests : Play
     static Animator DoorAnimator(GameObject go) => go.Add<Animator>(("runtimeAnimatorController",
         new AnimatorController("Closed").State("Open", 0.5f, true).State("Close", 0.5f, next: "Closed")));
 
-    static void Walk(KeyCode key, float seconds)
-    {
-        Host.Key(key);
-        Host.Run(seconds);
-        Host.Key(key, false);
-        Host.Run(0.1f);
-    }
-
     [Fact]
     public void J21_WavesAndLockedDoors()
     {
@@ -308,5 +300,31 @@ public class LevelTests : Play
         Walk(KeyCode.S, 0.6f);
         Assert.Equal(0, Player.guns[0].GetComponent<Gun>().ID);
         Assert.True(pedestal == null);
+    }
+
+    [Fact]
+    public void J24_EndOfLevel()
+    {
+        var player = StartLevel();
+        player.currentScore = 30;
+        player.killNumber = 1;
+        var screen = Object.FindObjectOfType<EndLevelScreen>();
+        Walk(KeyCode.W, 3.2f);
+        Assert.True(screen.Get<Animator>("animator").GetCurrentAnimatorStateInfo(0).IsName("EndScreen"));
+        Assert.Equal(0, Time.timeScale);
+        Assert.Equal("B", screen.Get<Text>("styleNote").text);
+        Assert.Equal("S", screen.Get<Text>("timeNote").text);
+        Assert.Equal("S", screen.Get<Text>("killNote").text);
+        Assert.Equal("Total : +570", screen.Get<Text>("moneyGained").text);
+        Assert.Equal(570, PlayerPrefs.GetFloat("Points"));
+        Assert.Equal(570, PlayerPrefs.GetFloat("TotalPoints"));
+        Assert.Contains("\"currentCheckPoint\": 0", System.IO.File.ReadAllText(Application.dataPath + "/playerSave.txt"));
+        Assert.Empty(All<EndOfLevelArea>());
+
+        screen.Set("styleFillAmount", 50f);
+        Host.Frame();
+        Assert.Equal("15", screen.Get<Text>("styleText").text);
+        Assert.Equal("1", screen.Get<Text>("killText").text);
+        Assert.Equal(player.totalLevelTime.ToString(), screen.Get<Text>("timeText").text);
     }
 }

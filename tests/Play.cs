@@ -45,6 +45,27 @@ public abstract class Play : IDisposable
         Host.Frame();
     }
 
+    /// <summary>Registers the example's level as scene 0, loads it and returns the player StartPos spawned.</summary>
+    protected static PlayerManager StartLevel()
+    {
+        var prefab = Level.PlayerPrefab();
+        Host.AddScene("Level1", () => Level.Scene(prefab));
+        UnityEngine.SceneManagement.SceneManager.LoadScene(0);
+        Host.Frame();
+        return UnityEngine.Object.FindObjectOfType<PlayerManager>();
+    }
+
+    protected static void Walk(KeyCode key, float seconds)
+    {
+        Host.Key(key);
+        Host.Run(seconds);
+        Host.Key(key, false);
+        Host.Run(0.1f);
+    }
+
+    protected static void Near(Vector3 expected, Vector3 actual, float tolerance = 0.01f) =>
+        Assert.True(Vector3.Distance(expected, actual) <= tolerance, $"Expected {expected}, got {actual}");
+
     protected static T[] All<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectsOfType<T>();
 
     protected static PlayerManager ScenePlayer(int[] gunIds = null)

@@ -128,7 +128,7 @@ public class PlayerTests : Play
         Assert.Contains(offsets, o => o.magnitude > 0.001f);
         Assert.All(offsets, o => Assert.True(Mathf.Abs(o.x) <= 10 / 60f && Mathf.Abs(o.y) <= 10 / 60f && o.z == 0));
         Host.Run(0.2f);
-        Assert.Equal(new Vector3(0, 0.81f, 0), camera.localPosition);
+        Near(new Vector3(0, 0.81f, 0), camera.localPosition, 0);
 
         var shaken = Level.Obj("Shaken", null, new Vector3(0, 0.5f, -2)).AddComponent<CameraShake>();
         shaken.StartCoroutine(shaken.Shake(0.1f, 0.5f));
@@ -140,6 +140,77 @@ public class PlayerTests : Play
             Assert.True(Mathf.Abs(p.x) <= 0.1f && Mathf.Abs(p.y) <= 0.1f && p.z == -2);
         }
         Host.Run(0.3f);
-        Assert.Equal(new Vector3(0, 0.5f, -2), shaken.transform.localPosition);
+        Near(new Vector3(0, 0.5f, -2), shaken.transform.localPosition, 0);
+    }
+
+    [Fact]
+    public void J1_VitalsAndHud()
+    {
+        var player = StartLevel();
+        var struck = player.Get<AudioSource>("playerStruckSound");
+        var border = player.Get<Image>("hurtBorderImage");
+        player.TakeDamage(30);
+        player.TakeDamage(30);
+        Assert.Equal(70, player.hp);
+        Assert.True(struck.isPlaying);
+        Assert.Equal(1, border.color.a);
+        Host.Frame();
+        Assert.NotEqual(new Vector3(0, 0.81f, 0), player.Get<GameObject>("camera").transform.localPosition);
+        Assert.Equal(0.7f, player.Get<Image>("hpBar").fillAmount, 3);
+        Host.Run(2.05f);
+        player.TakeDamage(30);
+        Assert.Equal(40, player.hp);
+
+        player.stamina = 34;
+        Host.Run(2.9f);
+        Assert.Equal(34, player.stamina);
+        Host.Run(0.6f);
+        Assert.InRange(player.stamina, 50, 58);
+        Assert.Equal(player.stamina / 100, player.Get<Image>("staminaBar").fillAmount, 3);
+
+        player.hp = 0;
+        Host.Frame();
+        Assert.True(player.Get<Animator>("anim").GetCurrentAnimatorStateInfo(0).IsName("Dead"));
+        Press(KeyCode.R);
+        Assert.True(player == null);
+        Host.Frame();
+        var next = Object.FindObjectOfType<PlayerManager>();
+        Assert.NotNull(next);
+        Assert.Equal(100, next.hp);
+        Near(new Vector3(0, 1, 0), next.transform.position);
+    }
+
+    [Fact]
+    public void J4_SaveCheckpointLoad()
+    {
+        string save = Application.dataPath + "/playerSave.txt";
+        var player = StartLevel();
+        Assert.Equal("", System.IO.File.ReadAllText(save));
+        player.currentScore = 120;
+        Walk(KeyCode.W, 2);
+        Assert.Equal(1, player.currentCeckpoint);
+        Assert.Contains("\"currentScore\": 120", System.IO.File.ReadAllText(save));
+        Assert.Null(GameObject.Find("CheckPoint"));
+
+        Object.Destroy(player.gameObject);
+        Host.Run(0.1f);
+        player = Object.FindObjectOfType<PlayerManager>();
+        Near(new Vector3(0, 1, 20), player.transform.position);
+        Assert.Equal(120, player.currentScore);
+        Assert.Equal("Gun0(Clone)", player.guns[0].name);
+        Assert.Equal(0, player.guns[0].GetComponent<Gun>().ID);
+
+        player.currentCeckpoint = 0;
+        player.SavePlayer(player.transform.position);
+        Object.Destroy(player.gameObject);
+        Host.Run(0.1f);
+        player = Object.FindObjectOfType<PlayerManager>();
+        Assert.Equal(0, player.currentScore);
+        Near(new Vector3(0, 1, 0), player.transform.position);
+
+        System.IO.File.WriteAllText(save, "");
+        Object.Destroy(player.gameObject);
+        Host.Run(0.1f);
+        Assert.Contains("\"hp\": 100", System.IO.File.ReadAllText(save));
     }
 }

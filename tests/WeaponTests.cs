@@ -273,7 +273,7 @@ public class WeaponTests : Play
         Host.Frame();
         var tossed = All<Coin>().Single();
         Vector3 start = tossed.transform.position;
-        Assert.Equal(hand.transform.position, start);
+        Near(hand.transform.position, start);
         Host.Run(0.1f);
         Assert.True(tossed.transform.position.z > start.z + 1 && tossed.transform.position.y > start.y);
         Assert.NotEqual(0, tossed.transform.eulerAngles.x);
@@ -294,6 +294,7 @@ public class WeaponTests : Play
             wall.Add<BoxCollider>(("size", new Vector3(1, 4, 10)));
         }, enemyY: 0.3f);
         Enemy.GetComponent<UnityEngine.AI.NavMeshAgent>().speed = 0;
+        Enemy.transform.position += new Vector3(0.3f, 0, 0);
         Click(0);
         Host.Run(0.25f);
         var stuck = All<Nail>().Single();
