@@ -73,8 +73,8 @@ public class SceneChanger : MonoBehaviour
         // The settings are read before DeleteAll and written back, so a progress wipe keeps audio,
         // sensitivity and the intro flag.
         float master = PlayerPrefs.GetFloat("MasterSound", 100);
-        // Music defaults to 600 here, while VolumeManager defaults it to 60.
-        float music = PlayerPrefs.GetFloat("MusicSound", 600);
+        // Music defaults to 60, as in VolumeManager.
+        float music = PlayerPrefs.GetFloat("MusicSound", 60);
         float sensi = PlayerPrefs.GetFloat("Mouse Sensi", 100);
         int played = PlayerPrefs.GetInt("PlayedIntro",0);
 

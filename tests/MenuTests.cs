@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.Audio;
 using UnityEngine.UI;
 using Xunit;
@@ -75,5 +76,62 @@ public class MenuTests : Play
         screen.SetActive(false);
         Press(KeyCode.Escape);
         Assert.False(screen.activeSelf);
+    }
+
+    [Fact]
+    public void J25_SceneChangesAndProgressWipe()
+    {
+        PlayerManager player = null;
+        SceneChanger changer = null;
+        Host.AddScene("Menu", () => { });
+        Host.AddScene("Level1", () =>
+        {
+            Level.Floor();
+            player = Level.Player(Level.Obj("Player", null, new Vector3(0, 1, 0)));
+            changer = Level.Zone("Exit", new Vector3(0, 1, 5)).Add<SceneChanger>(("toload", 2), ("player", player));
+        });
+        Host.AddScene("Level2", () => { });
+        void Load(int index) { SceneManager.LoadScene(index); Host.Run(0.05f); }
+
+        Load(1);
+        player.currentScore = 50;
+        Time.timeScale = 0;
+        changer.ChangeScene(2);
+        Assert.Equal(1, Time.timeScale);
+        Assert.Equal(0, player.currentScore);
+        Host.Frame();
+        Assert.Equal("Level2", SceneManager.GetActiveScene().name);
+
+        Load(1);
+        changer.LoadNextScene();
+        Host.Frame();
+        Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
+        Load(1);
+        changer.ChangeScene(0);
+        Host.Frame();
+        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+        Load(1);
+        Host.Key(KeyCode.W);
+        Host.Run(0.5f);
+        Assert.Equal("Level2", SceneManager.GetActiveScene().name);
+
+        PlayerPrefs.SetFloat("Points", 500);
+        PlayerPrefs.SetFloat("MasterSound", 80);
+        PlayerPrefs.SetFloat("Mouse Sensi", 70);
+        PlayerPrefs.SetInt("PlayedIntro", 1);
+        System.IO.File.WriteAllText(Application.dataPath + "/playerSave.txt", "{}");
+        changer.DeletePlayerPrefs();
+        Assert.Equal(0, PlayerPrefs.GetFloat("Points"));
+        Assert.Equal(80, PlayerPrefs.GetFloat("MasterSound"));
+        Assert.Equal(60, PlayerPrefs.GetFloat("MusicSound"));
+        Assert.Equal(70, PlayerPrefs.GetFloat("Mouse Sensi"));
+        Assert.Equal(1, PlayerPrefs.GetInt("PlayedIntro"));
+        Assert.Equal("", System.IO.File.ReadAllText(Application.dataPath + "/playerSave.txt"));
+
+        Cursor.lockState = CursorLockMode.None;
+        changer.ResumeTime();
+        Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
+        changer.EndApp();
+        Assert.True(Host.QuitRequested);
     }
 }
