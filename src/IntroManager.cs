@@ -20,7 +20,6 @@ public class IntroManager : MonoBehaviour
         // Game time is frozen during the intro; CalibrationScreenAnim sets it back to 1 before it
         // loads scene 1.
         Time.timeScale = 0;
-        PlayerPrefs.DeleteAll();
 
         if (PlayerPrefs.GetInt("PlayedIntro", 0) == 1)
         {

@@ -134,4 +134,73 @@ public class MenuTests : Play
         changer.EndApp();
         Assert.True(Host.QuitRequested);
     }
+
+    [Fact]
+    public void J26_IntroAndTutorial()
+    {
+        GameObject menu = null, tutorial = null, calibration = null;
+        Text typed = null;
+        PlayerManager player = null;
+        StopPlayerControl control = null;
+        Host.AddScene("Menu", () =>
+        {
+            menu = Level.Obj("Menu");
+            menu.SetActive(false);
+            CalibrationScreenAnim Panel(string name, string sentence, bool load)
+            {
+                var panel = Level.Obj(name);
+                panel.SetActive(false);
+                return panel.Add<CalibrationScreenAnim>(("sentence", sentence), ("displayedText", Level.Label(panel, "Text")),
+                    ("sound", Level.Sound(panel, "Type")), ("sceneChanger", load));
+            }
+            var first = Panel("Calibration", "Hello you <color=red>there</color>!", false);
+            calibration = first.gameObject;
+            typed = first.Get<Text>("displayedText");
+            Level.Obj("Intro").Add<IntroManager>(("normalMenu", menu), ("panels", new[] { calibration, Panel("Story", "Go", true).gameObject }));
+            tutorial = Level.Obj("Tutorial");
+            Level.Obj("Buttons").Add<MenuButtons>(("tutoScreen", tutorial));
+        });
+        Host.AddScene("Level1", () =>
+        {
+            player = Level.Player(Level.Obj("Player"));
+            control = Level.Obj("IntroControl").Add<StopPlayerControl>(("manager", player), ("controller", player.GetComponent<PlayerMovementController>()));
+        });
+        PlayerPrefs.SetFloat("Points", 300);
+        SceneManager.LoadScene(0);
+        Host.Run(0.05f);
+        Assert.Equal(0, Time.timeScale);
+        Assert.Equal(0, PlayerPrefs.GetFloat("Points"));
+        Assert.True(calibration.activeSelf);
+        Host.Run(0.55f);
+        Assert.Equal("Hello you ", typed.text);
+        Host.Run(1);
+        Assert.Equal("Hello you <color=red>there</color>", typed.text);
+        Host.Run(1);
+        Assert.Equal("Hello you <color=red>there</color>!", typed.text);
+        Host.Run(2.2f);
+        Assert.True(calibration == null);
+        Host.Run(2.5f);
+        Assert.Equal("Level1", SceneManager.GetActiveScene().name);
+        Assert.Equal(1, Time.timeScale);
+
+        control.StopPlayer();
+        Assert.False(player.enabled || player.GetComponent<PlayerMovementController>().enabled);
+        control.RestartPlayer();
+        Host.Frame();
+        Assert.True(player.enabled && player.GetComponent<PlayerMovementController>().enabled);
+        Assert.Equal(1, PlayerPrefs.GetInt("PlayedIntro"));
+
+        PlayerPrefs.SetFloat("Points", 300);
+        SceneManager.LoadScene(0);
+        Host.Run(0.05f);
+        Assert.True(menu.activeSelf);
+        Assert.Empty(All<CalibrationScreenAnim>());
+        Assert.Equal(300, PlayerPrefs.GetFloat("Points"));
+        Object.FindObjectOfType<MenuButtons>().closeScreen();
+        Assert.False(tutorial.activeSelf);
+        Assert.Equal(1, PlayerPrefs.GetInt("hasPlayedTuto"));
+        SceneManager.LoadScene(1);
+        Host.Run(0.05f);
+        Assert.Empty(All<StopPlayerControl>());
+    }
 }
