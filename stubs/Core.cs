@@ -59,6 +59,7 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
+        public T[] GetComponentsInParent<T>() => go.GetComponentsInParent<T>();
         public void SendMessage(string methodName, object value = null) => go.SendMessage(methodName, value);
         internal virtual bool Enabled => true;
         /// <summary>Per-frame work the engine does for built-in components (animators, audio, agents).</summary>
@@ -160,6 +161,14 @@ namespace UnityEngine
                 if (found != null) return found;
             }
             return default;
+        }
+
+        public T[] GetComponentsInParent<T>()
+        {
+            var found = new List<T>();
+            for (Transform t = transform; t != null; t = t.parent)
+                if (t.gameObject.activeInHierarchy) found.AddRange(t.gameObject.GetComponents<T>());
+            return found.ToArray();
         }
 
         /// <summary>Calls the method on every script of this object (animation events go through it too).</summary>

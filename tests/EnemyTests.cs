@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.AI;
@@ -94,5 +95,75 @@ public class EnemyTests : Play
         Assert.True(orange.fillAmount > 0.01f);
         Host.Run(1);
         Assert.True(bar == null);
+    }
+
+    [Fact]
+    public void J15_EnemyDamageDeathRagdoll()
+    {
+        Arena(5);
+        Enemy.Set("deathTimer", 2f);
+        Host.Run(0.5f);
+        Assert.InRange(Enemy.transform.position.z, 3.4f, 3.6f);
+        Host.Run(1.5f);
+        Assert.Equal(1.5f, Enemy.transform.position.z, 1);
+
+        var body = Enemy.transform.Find("Body").GetComponent<BodyPartManager>();
+        body.TakeDamage(10, Vector3.forward, new List<string> { "Gun\n" }, 20);
+        Assert.Equal(40, Enemy.GetHp());
+        Assert.Equal(500, All<ParticleSystem>().Single(p => p.name == "BloodDrop(Clone)").emission.GetBurst(0).count.constant);
+
+        Player.hp = 50;
+        body.TakeDamage(100, Vector3.forward * 50, new List<string> { "Gun\n" }, 20);
+        body.TakeDamage(10, Vector3.forward, new List<string> { "Gun\n" }, 20);
+        Assert.True(Enemy.killed);
+        Assert.Equal(1, Player.killNumber);
+        Assert.Equal(20, Player.currentScore);
+        Assert.Equal(80, Player.hp);
+        var head = Enemy.transform.Find("Head");
+        Assert.Equal(Level.Layer("DeadEnemy"), head.gameObject.layer);
+        Assert.False(head.GetComponent<Rigidbody>().isKinematic);
+        Host.Frame();
+        Assert.Equal(Vector3.zero, body.transform.localScale);
+        Assert.Null(body.GetComponent<Collider>());
+        Assert.Equal(Vector3.one, head.localScale);
+        float y = Enemy.transform.position.y;
+        Enemy.Bump();
+                Assert.Equal(y + 1, Enemy.transform.position.y, 2);
+        Host.Run(0.1f);
+        Assert.True(Enemy.transform.position.y > y + 1.5f);
+
+        Host.Run(2);
+        Assert.True(Enemy == null);
+    }
+
+    [Fact]
+    public void J16_Striker()
+    {
+        Arena(0);
+        EnemyManager striker = null;
+        CapsuleCollider feet = null;
+        Host.Load(() =>
+        {
+            striker = Level.Enemy(Level.Obj("Striker", null, new Vector3(0, 0, 4)));
+            striker.GetComponent<Animator>().runtimeAnimatorController = new AnimatorController("Idle")
+                .State("Attack", 0.6f, events: (0.2f, "JumpForward")).Trigger("Punch", "Attack");
+            feet = striker.gameObject.Add<CapsuleCollider>(("center", new Vector3(0, 0.25f, 0)), ("radius", 0.25f), ("height", 0.45f), ("enabled", false));
+            striker.gameObject.Add<StrikerBehaviour>(("manager", striker), ("attackSound", Level.Sound(striker.gameObject, "Attack")),
+                ("anim", striker.GetComponent<Animator>()), ("agent", striker.agent), ("rigid", striker.GetComponent<Rigidbody>()), ("capsuleCollider", feet));
+        });
+        var sound = striker.GetComponent<StrikerBehaviour>().Get<AudioSource>("attackSound");
+        Host.Run(0.9f);
+        Assert.True(sound.isPlaying);
+        Assert.True(striker.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Attack"));
+        Assert.False(striker.agent.enabled);
+        Host.Run(0.5f);
+        Assert.Equal(75, Player.hp);
+        bool landed = false;
+        for (int i = 0; i < 60 && !landed; i++)
+        {
+            Host.Frame();
+            landed = striker.agent.enabled && !feet.enabled && striker.GetComponent<Rigidbody>().isKinematic;
+        }
+        Assert.True(landed);
     }
 }

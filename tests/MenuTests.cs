@@ -1,7 +1,11 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.AI;
 using UnityEngine.Audio;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using UnityStandardAssets.CrossPlatformInput;
 using Xunit;
 
 public class MenuTests : Play
@@ -202,5 +206,163 @@ public class MenuTests : Play
         SceneManager.LoadScene(1);
         Host.Run(0.05f);
         Assert.Empty(All<StopPlayerControl>());
+    }
+
+    /// <summary>A UI image of the given size whose pivot the canvas puts at (x, y) on the screen.</summary>
+    static Image Button(string name, float x, float y, float size = 100)
+    {
+        var image = Level.Obj(name).Add<Image>();
+        image.rectTransform.sizeDelta = new Vector2(size, size);
+        image.rectTransform.screenPosition = new Vector2(x, y);
+        return image;
+    }
+
+    class Clicks : MonoBehaviour, IPointerClickHandler
+    {
+        public int count;
+        public void OnPointerClick(PointerEventData eventData) => count++;
+    }
+
+    static void ClickAt(float x, float y)
+    {
+        Host.MousePosition(x, y);
+        Click(0);
+    }
+
+    [Fact]
+    public void J30_MenuUtilities()
+    {
+        GameObject[] views = null;
+        Text viewName = null;
+        var menuPrefab = Host.Prefab("MenuUI");
+        Host.AddScene("Menu", () =>
+        {
+            var events = Level.Obj("EventSystem");
+            events.Add<EventSystem>();
+            events.Add<StandaloneInputModule>();
+            var loader = Level.Obj("Loader").Add<SceneAndURLLoader>();
+            Level.Obj("PauseMenu", loader.gameObject).Add<PauseManager>(("pauseScreen", Level.Obj("PauseScreen")));
+            Button("Reset", 50, 50).gameObject.Add<LevelReset>();
+            Button("Forced", 400, 400).gameObject.Add<ForcedReset>();
+            Level.Obj("MenuLoader").Add<MenuSceneLoader>(("menuUI", menuPrefab));
+            views = new[] { Level.Obj("Front"), Level.Obj("Side"), Level.Obj("Top") };
+            viewName = Level.Label(null, "ViewName");
+            Level.Obj("Switch").Add<CameraSwitch>(("objects", views), ("text", viewName));
+        });
+        Host.AddScene("Level1", () => { });
+        SceneManager.LoadScene(0);
+        Host.Frame();
+        Assert.Single(All<Transform>(), t => t.name == "MenuUI(Clone)");
+        Assert.Equal("Front", viewName.text);
+        var views0 = views;
+        var cameras = Object.FindObjectOfType<CameraSwitch>();
+        cameras.NextCamera();
+        Assert.Equal("Side", viewName.text);
+        Assert.Equal(new[] { false, true, false }, views0.Select(v => v.activeSelf));
+        cameras.NextCamera();
+        cameras.NextCamera();
+        Assert.True(views0[0].activeSelf);
+
+        var loader = Object.FindObjectOfType<SceneAndURLLoader>();
+        loader.LoadURL("https://example.org/game");
+        Assert.Contains("https://example.org/game", Host.OpenedURLs);
+        ClickAt(60, 40);
+        Assert.True(loader == null);
+        loader = Object.FindObjectOfType<SceneAndURLLoader>();
+        CrossPlatformInputManager.SetButtonDown("ResetObject");
+        Host.Run(0.05f);
+        CrossPlatformInputManager.SetButtonUp("ResetObject");
+        Assert.True(loader == null);
+
+        loader = Object.FindObjectOfType<SceneAndURLLoader>();
+        Time.timeScale = 0;
+        loader.SceneLoad("Level1");
+        Assert.Equal(1, Time.timeScale);
+        Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
+        Host.Frame();
+        Assert.Equal("Level1", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void J31_UiInput()
+    {
+        Clicks clicks = null;
+        Host.Load(() =>
+        {
+            Level.Obj("Checker").Add<EventSystemChecker>();
+            var texture = new Texture2D(10, 10);
+            for (int x = 0; x < 5; x++)
+                for (int y = 0; y < 10; y++) texture.SetPixel(x, y, Color.clear);
+            texture.Apply();
+            var image = Button("Masked", 200, 200);
+            image.sprite = Sprite.Create(texture, new Rect(0, 0, 10, 10), new Vector2(0.5f, 0.5f));
+            image.gameObject.Add<AlphaButtonClickMask>();
+            clicks = image.gameObject.Add<Clicks>();
+        });
+        Host.Frame();
+        var events = Object.FindObjectOfType<EventSystem>();
+        Assert.True(events.GetComponent<StandaloneInputModule>().forceModuleActive);
+        ClickAt(160, 200);
+        Assert.Equal(0, clicks.count);
+        ClickAt(240, 200);
+        Assert.Equal(1, clicks.count);
+
+        Cursor.lockState = CursorLockMode.Locked;
+        ClickAt(240, 200);
+        Assert.Equal(1, clicks.count);
+        Object.Destroy(events.GetComponent<StandaloneInputModule>());
+        Host.Frame();
+        events.gameObject.AddComponent<FirstPersonInputModule>();
+        ClickAt(240, 200);
+        Assert.Equal(2, clicks.count);
+        Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
+    }
+
+    [Fact]
+    public void J32_SimpleControllers()
+    {
+        Transform body = null, view = null, rotating = null, walker = null, swing = null, chaser = null;
+        GameObject torch = null;
+        Host.Load(() =>
+        {
+            body = Level.Obj("Body").transform;
+            view = Level.Obj("Camera", body.gameObject).transform;
+            view.tag = "MainCamera";
+            view.gameObject.Add<Camera>();
+            view.gameObject.Add<MouseLook>(("playerBody", body));
+            rotating = Level.Obj("Rotating").transform;
+            rotating.gameObject.Add<CameraRotate>();
+            walker = Level.Obj("Walker").transform;
+            walker.gameObject.Add<PlayerMove>();
+            var target = Level.Obj("Target", null, new Vector3(7, 0, 0));
+            Level.Obj("Follow").Add<FollowCamera>(("target", target.transform));
+            swing = Level.Obj("Swing", null, new Vector3(0, 2, 0)).transform;
+            swing.gameObject.Add<SwingObject>();
+            torch = Level.Obj("Light");
+            Level.Obj("Torch").Add<FlashLight>(("flashLight", torch));
+            chaser = Level.Obj("Chaser").transform;
+            chaser.gameObject.Add<NavMeshAgent>(("speed", 2f));
+            chaser.gameObject.Add<Animator>();
+            chaser.gameObject.Add<setTarget>(("target", target));
+        });
+        Host.Frame();
+        Assert.Equal(7, view.position.x);
+        Walk(KeyCode.W, 1);
+        Assert.Equal(18, walker.position.z, 0);
+
+        Host.MouseMove(30, 60);
+        Host.Frame();
+        Near(new Vector3(270, 0, 0), view.localEulerAngles, 0.1f);
+        Assert.Equal(50, body.eulerAngles.y, 1);
+        Near(new Vector3(300, 30, 0), rotating.localEulerAngles);
+        Press(KeyCode.F);
+        Assert.False(torch.activeSelf);
+        Press(KeyCode.F);
+        Assert.True(torch.activeSelf);
+
+        Host.Run(9 - Time.time);
+        Assert.Equal(15, swing.position.x, 0);
+        Near(new Vector3(7, 0, 0), chaser.position);
+        Assert.Equal(1, chaser.GetComponent<Animator>().GetInteger("moving"));
     }
 }
