@@ -28,7 +28,6 @@ namespace UnityEngine
         bool readable = true;
         public int width { get; }
         public int height { get; }
-        public bool isReadable => readable;
 
         public Texture2D(int width, int height)
         {

@@ -12,7 +12,6 @@ namespace UnityStandardAssets.CrossPlatformInput
 
         /// <summary>True in the frame after the button was pressed.</summary>
         public static bool GetButtonDown(string name) => pressedFrame.TryGetValue(name, out int frame) && frame == Time.frameCount;
-        public static bool GetButton(string name) => held.Contains(name);
 
         public static void SetButtonDown(string name)
         {

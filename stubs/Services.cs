@@ -68,7 +68,6 @@ namespace UnityEngine
 
         /// <summary>"Fire1" is the left mouse button.</summary>
         public static bool GetButton(string name) => name == "Fire1" && GetMouseButton(0);
-        public static bool GetButtonDown(string name) => name == "Fire1" && GetMouseButtonDown(0);
 
         public static float GetAxis(string name)
         {
@@ -101,10 +100,7 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) => values[key] = value;
         public static void SetInt(string key, int value) => values[key] = value;
         public static void SetString(string key, string value) => values[key] = value;
-        public static bool HasKey(string key) => values.ContainsKey(key);
-        public static void DeleteKey(string key) => values.Remove(key);
         public static void DeleteAll() => values.Clear();
-        public static void Save() { }
     }
 
     public static class Application
