@@ -327,4 +327,18 @@ public class LevelTests : Play
         Assert.Equal("1", screen.Get<Text>("killText").text);
         Assert.Equal(player.totalLevelTime.ToString(), screen.Get<Text>("timeText").text);
     }
+
+    [Fact]
+    public void EndScreen_GradesAnEmptyRunAndASlowOne()
+    {
+        var player = StartLevel();
+        Host.Frame();
+        player.totalLevelTime = 200;
+        var screen = Object.FindObjectOfType<EndLevelScreen>();
+        screen.AddMoney();
+        Assert.Equal("P", screen.Get<Text>("styleNote").text);
+        Assert.Equal("C", screen.Get<Text>("timeNote").text);
+        Assert.Equal("P", screen.Get<Text>("killNote").text);
+        Assert.Equal("Total : +300", screen.Get<Text>("moneyGained").text);
+    }
 }

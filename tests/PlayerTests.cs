@@ -213,4 +213,37 @@ public class PlayerTests : Play
         Host.Run(0.1f);
         Assert.Contains("\"hp\": 100", System.IO.File.ReadAllText(save));
     }
+
+    [Fact]
+    public void AddScore_TopRankKeepsTheBarFullAndScoresMore()
+    {
+        var player = ScenePlayer();
+        Host.Frame();
+        var bar = player.Get<Image>("noteBar");
+        player.Set("currentNote", 6f);
+        bar.fillAmount = 0.9f;
+        player.AddScore(new List<string>(), 30);
+        Assert.Equal(0.2f, bar.fillAmount, 3);
+        Assert.Equal(30 * 2.75f, player.currentScore, 3);
+        player.AddScore(new List<string>(), 90);
+        Assert.Equal(1, bar.fillAmount);
+        Assert.Equal(7, player.Get<float>("currentNote"));
+        Host.Frame();
+        Assert.Equal("<color=red>BLOODBATH</color>", player.Get<Text>("noteText").text);
+    }
+
+    [Fact]
+    public void LoadPlayer_KeepsSlotsOfNegativeIdsAndRestoresVitals()
+    {
+        System.IO.File.WriteAllText(Application.dataPath + "/playerSave.txt", "{\"hp\": 20, \"stamina\": 5, \"position\": {\"x\": 2, \"y\": 1, \"z\": 6}, " +
+            "\"currentScore\": 40, \"rotationY\": 90, \"gun1ID\": -1, \"gun2ID\": 1, \"currentCheckPoint\": 2}");
+        var player = StartLevel();
+        Assert.Equal(100, player.hp);
+        Assert.Equal(100, player.stamina);
+        Assert.Equal(40, player.currentScore);
+        Near(new Vector3(2, 1, 6), player.transform.position);
+        Assert.Equal(90, player.transform.eulerAngles.y, 1);
+        Assert.Equal("Gun0", player.guns[0].name);
+        Assert.Equal("Gun1(Clone)", player.guns[1].name);
+    }
 }

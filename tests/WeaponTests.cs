@@ -332,4 +332,28 @@ public class WeaponTests : Play
         Assert.True(Player.guns[0].GetComponent<Gun>().enabled);
         Assert.Equal(75, burst.Get<float>("chargeLevel"), 0);
     }
+
+    [Fact]
+    public void Shotgun_FiresOnlyFromIdleAndPelletsOutliveRoomHits()
+    {
+        Arena(6, gun =>
+        {
+            gun.GetComponent<Gun>().Set("shotType", Gun.ShotType.SHOTGUN).Set("shellPrefab", Prefabs.Pellet()).Set("maxDmg", 2f);
+            var glass = Level.Obj("Glass", null, new Vector3(0, 1.8f, 3), Level.Layer("Room"));
+            glass.Add<BoxCollider>(("size", new Vector3(2, 2, 0.1f)));
+        });
+        var anim = Player.guns[0].GetComponent<Gun>().Get<Animator>("anim");
+        anim.Play("Shoot");
+        Click(0);
+        Assert.Empty(All<ShotgunShot>());
+        Host.Run(0.3f);
+        Click(0);
+        Assert.Equal(12, All<ShotgunShot>().Length);
+        Host.Run(0.2f);
+        Assert.Equal(12, All<ShotgunShot>().Length);
+        Assert.True(All<ParticleSystem>().Count(p => p.name == "Impact(Clone)") >= 12);
+        Assert.Equal(50, Enemy.GetHp());
+        Host.Run(2.9f);
+        Assert.Empty(All<ShotgunShot>());
+    }
 }
