@@ -98,7 +98,7 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal string name;
-        internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal IEnumerator routine;
         internal object wait;
         internal float waitUntil;
         internal bool done;

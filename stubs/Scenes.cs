@@ -50,16 +50,7 @@ namespace UnityEngine
             if (type == typeof(bool)) return node.GetValue<bool>();
             if (type.IsEnum) return Enum.ToObject(type, node.GetValue<int>());
             if (type.IsPrimitive) return Convert.ChangeType(node.GetValue<double>(), type, CultureInfo.InvariantCulture);
-            if (node is JsonArray array)
-            {
-                Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
-                var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
-                foreach (var item in array) list.Add(Read(item, element));
-                if (!type.IsArray) return list;
-                var result = Array.CreateInstance(element, list.Count);
-                list.CopyTo(result, 0);
-                return result;
-            }
+            if (node is JsonArray array) return Engine.Collection(type, array, (item, element) => Read((JsonNode)item, element));
             object obj = Activator.CreateInstance(type, true);
             foreach (var f in Fields(type))
                 if (node.AsObject().TryGetPropertyValue(f.Name, out var value)) f.SetValue(obj, Read(value, f.FieldType));
