@@ -67,7 +67,7 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        bool isEnabled = true;
+        internal bool isEnabled = true;
         public bool enabled
         {
             get => isEnabled;
@@ -178,7 +178,7 @@ namespace UnityEngine
 
     public class Transform : Component, IEnumerable
     {
-        Transform parentT;
+        internal Transform parentT;
         internal List<Transform> children = new List<Transform>();
         public Vector3 localPosition = Vector3.zero;
         public Quaternion localRotation = Quaternion.identity;
