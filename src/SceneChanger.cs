@@ -75,6 +75,7 @@ public class SceneChanger : MonoBehaviour
         float master = PlayerPrefs.GetFloat("MasterSound", 100);
         // Music defaults to 60, as in VolumeManager.
         float music = PlayerPrefs.GetFloat("MusicSound", 60);
+        float fx = PlayerPrefs.GetFloat("FxSound", 100);
         float sensi = PlayerPrefs.GetFloat("Mouse Sensi", 100);
         int played = PlayerPrefs.GetInt("PlayedIntro",0);
 
@@ -83,6 +84,7 @@ public class SceneChanger : MonoBehaviour
         PlayerPrefs.SetInt("PlayedIntro", played);
         PlayerPrefs.SetFloat("MasterSound", master);
         PlayerPrefs.SetFloat("MusicSound", music);
+        PlayerPrefs.SetFloat("FxSound", fx);
         PlayerPrefs.SetFloat("Mouse Sensi", sensi);
         if (File.Exists(Application.dataPath + "/playerSave.txt"))
         {

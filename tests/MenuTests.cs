@@ -121,6 +121,7 @@ public class MenuTests : Play
 
         PlayerPrefs.SetFloat("Points", 500);
         PlayerPrefs.SetFloat("MasterSound", 80);
+        PlayerPrefs.SetFloat("FxSound", 55);
         PlayerPrefs.SetFloat("Mouse Sensi", 70);
         PlayerPrefs.SetInt("PlayedIntro", 1);
         System.IO.File.WriteAllText(Application.dataPath + "/playerSave.txt", "{}");
@@ -128,6 +129,7 @@ public class MenuTests : Play
         Assert.Equal(0, PlayerPrefs.GetFloat("Points"));
         Assert.Equal(80, PlayerPrefs.GetFloat("MasterSound"));
         Assert.Equal(60, PlayerPrefs.GetFloat("MusicSound"));
+        Assert.Equal(55, PlayerPrefs.GetFloat("FxSound"));
         Assert.Equal(70, PlayerPrefs.GetFloat("Mouse Sensi"));
         Assert.Equal(1, PlayerPrefs.GetInt("PlayedIntro"));
         Assert.Equal("", System.IO.File.ReadAllText(Application.dataPath + "/playerSave.txt"));
