@@ -98,7 +98,7 @@ public class CalibrationScreenAnim : MonoBehaviour
         timer = 1f;//wait for one sec
 
         //to render until substring is "</color>
-        while (currentCarac >= 7 && (sentence[currentCarac - 7] != '<' || sentence[currentCarac - 6] != '/' || sentence[currentCarac - 5] != 'c' || sentence[currentCarac - 4] != 'o' || sentence[currentCarac - 3] != 'l' || sentence[currentCarac -2 ] != 'o' || sentence[currentCarac - 1] != 'r' || sentence[currentCarac] != '>'))
+        while (currentCarac < 7 || (sentence[currentCarac - 7] != '<' || sentence[currentCarac - 6] != '/' || sentence[currentCarac - 5] != 'c' || sentence[currentCarac - 4] != 'o' || sentence[currentCarac - 3] != 'l' || sentence[currentCarac -2 ] != 'o' || sentence[currentCarac - 1] != 'r' || sentence[currentCarac] != '>'))
         {
             thisCaracString += sentence[currentCarac];
             currentCarac++;

@@ -145,7 +145,7 @@ public class MenuTests : Play
     public void J26_IntroAndTutorial()
     {
         GameObject menu = null, tutorial = null, calibration = null;
-        Text typed = null;
+        Text typed = null, story = null;
         PlayerManager player = null;
         StopPlayerControl control = null;
         Host.AddScene("Menu", () =>
@@ -162,7 +162,9 @@ public class MenuTests : Play
             var first = Panel("Calibration", "Hello you <color=red>there</color>!", false);
             calibration = first.gameObject;
             typed = first.Get<Text>("displayedText");
-            Level.Obj("Intro").Add<IntroManager>(("normalMenu", menu), ("panels", new[] { calibration, Panel("Story", "Go", true).gameObject }));
+            var second = Panel("Story", "<color=yellow>Go</color>!", true);
+            story = second.Get<Text>("displayedText");
+            Level.Obj("Intro").Add<IntroManager>(("normalMenu", menu), ("panels", new[] { calibration, second.gameObject }));
             tutorial = Level.Obj("Tutorial");
             Level.Obj("Buttons").Add<MenuButtons>(("tutoScreen", tutorial));
         });
@@ -185,7 +187,11 @@ public class MenuTests : Play
         Assert.Equal("Hello you <color=red>there</color>!", typed.text);
         Host.Run(2.2f);
         Assert.True(calibration == null);
-        Host.Run(2.5f);
+        Host.Run(1);
+        Assert.Equal("<color=yellow>Go</color>", story.text);
+        Host.Run(1);
+        Assert.Equal("<color=yellow>Go</color>!", story.text);
+        Host.Run(2);
         Assert.Equal("Level1", SceneManager.GetActiveScene().name);
         Assert.Equal(1, Time.timeScale);
 
