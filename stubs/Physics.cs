@@ -229,8 +229,7 @@ namespace UnityEngine
 
         internal static void Clear() { triggerPairs.Clear(); collisionPairs.Clear(); gravity = new Vector3(0, -9.81f, 0); }
 
-        static IEnumerable<Collider> Colliders() => Engine.SceneObjects().Where(g => g.activeInHierarchy)
-            .SelectMany(g => g.components.OfType<Collider>()).Where(c => c.Live).ToArray();
+        static IEnumerable<Collider> Colliders() => Engine.ActiveComponents().OfType<Collider>().Where(c => c.Live).ToArray();
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction query = QueryTriggerInteraction.UseGlobal) =>
             Raycast(origin, direction, out _, maxDistance, layerMask, query);
@@ -337,7 +336,7 @@ namespace UnityEngine
             var bodyOf = colliders.ToDictionary(c => c, c => c.attachedRigidbody);
             var boxes = colliders.ToDictionary(c => c, c => c.bounds);
             var contacts = new Dictionary<(int, int), (Collider, Collider, Vector3, Vector3)>();
-            var bodies = Engine.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody>()).ToArray();
+            var bodies = Engine.ActiveComponents().OfType<Rigidbody>().ToArray();
             foreach (var body in bodies)
             {
                 if (body.destroyed) continue;
