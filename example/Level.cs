@@ -175,6 +175,16 @@ public static class Level
         Obj("LevelInfo").Add<LevelInfoStockage>(("timer", 60f), ("enemies", new[] { enemy.gameObject }));
     }
 
+    /// <summary>Registers the level as the build's scene 0, loads it and returns the player StartPos spawned.</summary>
+    public static PlayerManager Start()
+    {
+        var prefab = PlayerPrefab();
+        Host.AddScene("Level1", () => Scene(prefab));
+        UnityEngine.SceneManagement.SceneManager.LoadScene(0);
+        Host.Frame();
+        return Object.FindObjectOfType<PlayerManager>();
+    }
+
     /// <summary>Reads a serialized field by name, as the inspector shows it.</summary>
     public static T Get<T>(this object target, string field)
     {

@@ -17,11 +17,7 @@ public static class Program
     public static void Main()
     {
         Host.Reset();
-        var prefab = Level.PlayerPrefab();
-        Host.AddScene("Level1", () => Level.Scene(prefab));
-        SceneManager.LoadScene(0);
-        Host.Frame();
-        player = UnityEngine.Object.FindObjectOfType<PlayerManager>();
+        player = Level.Start();
         screen = UnityEngine.Object.FindObjectOfType<EndLevelScreen>();
         var enemy = UnityEngine.Object.FindObjectOfType<EnemyManager>();
         Say($"scene {SceneManager.GetActiveScene().name} loaded: StartPos spawned the player at {player.transform.position}, an enemy waits at {enemy.transform.position}");

@@ -305,7 +305,7 @@ public class LevelTests : Play
     [Fact]
     public void J24_EndOfLevel()
     {
-        var player = StartLevel();
+        var player = Level.Start();
         player.currentScore = 30;
         player.killNumber = 1;
         var screen = Object.FindObjectOfType<EndLevelScreen>();
@@ -331,7 +331,7 @@ public class LevelTests : Play
     [Fact]
     public void EndScreen_GradesAnEmptyRunAndASlowOne()
     {
-        var player = StartLevel();
+        var player = Level.Start();
         Host.Frame();
         player.totalLevelTime = 200;
         var screen = Object.FindObjectOfType<EndLevelScreen>();

@@ -45,16 +45,6 @@ public abstract class Play : IDisposable
         Host.Frame();
     }
 
-    /// <summary>Registers the example's level as scene 0, loads it and returns the player StartPos spawned.</summary>
-    protected static PlayerManager StartLevel()
-    {
-        var prefab = Level.PlayerPrefab();
-        Host.AddScene("Level1", () => Level.Scene(prefab));
-        UnityEngine.SceneManagement.SceneManager.LoadScene(0);
-        Host.Frame();
-        return UnityEngine.Object.FindObjectOfType<PlayerManager>();
-    }
-
     protected static void Walk(KeyCode key, float seconds)
     {
         Host.Key(key);

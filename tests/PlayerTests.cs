@@ -146,7 +146,7 @@ public class PlayerTests : Play
     [Fact]
     public void J1_VitalsAndHud()
     {
-        var player = StartLevel();
+        var player = Level.Start();
         var struck = player.Get<AudioSource>("playerStruckSound");
         var border = player.Get<Image>("hurtBorderImage");
         player.TakeDamage(30);
@@ -184,7 +184,7 @@ public class PlayerTests : Play
     public void J4_SaveCheckpointLoad()
     {
         string save = Application.dataPath + "/playerSave.txt";
-        var player = StartLevel();
+        var player = Level.Start();
         Assert.Equal("", System.IO.File.ReadAllText(save));
         player.currentScore = 120;
         Walk(KeyCode.W, 2);
@@ -237,7 +237,7 @@ public class PlayerTests : Play
     {
         System.IO.File.WriteAllText(Application.dataPath + "/playerSave.txt", "{\"hp\": 20, \"stamina\": 5, \"position\": {\"x\": 2, \"y\": 1, \"z\": 6}, " +
             "\"currentScore\": 40, \"rotationY\": 90, \"gun1ID\": -1, \"gun2ID\": 1, \"currentCheckPoint\": 2}");
-        var player = StartLevel();
+        var player = Level.Start();
         Assert.Equal(100, player.hp);
         Assert.Equal(100, player.stamina);
         Assert.Equal(40, player.currentScore);
