@@ -86,7 +86,7 @@ namespace UnityEngine
     {
         public Vector3 center, size = Vector3.one;
 
-        internal Vector3 Half { get { Vector3 s = transform.lossyScale; return new Vector3(Math.Abs(s.x * size.x), Math.Abs(s.y * size.y), Math.Abs(s.z * size.z)) / 2; } }
+        internal Vector3 Half => Physics.Abs(Vector3.Scale(transform.lossyScale, size)) / 2;
         internal Vector3 Center => transform.TransformPoint(center);
         Vector3 Local(Vector3 p) => Quaternion.Inverse(transform.rotation) * (p - Center);
 
@@ -106,7 +106,7 @@ namespace UnityEngine
                 for (int i = 0; i < 3; i++)
                 {
                     Vector3 axis = r * (i == 0 ? Vector3.right : i == 1 ? Vector3.up : Vector3.forward) * h[i];
-                    e += new Vector3(Math.Abs(axis.x), Math.Abs(axis.y), Math.Abs(axis.z));
+                    e += Physics.Abs(axis);
                 }
                 return new Bounds(Center, e * 2);
             }
@@ -313,7 +313,7 @@ namespace UnityEngine
             return true;
         }
 
-        static Vector3 Abs(Vector3 v) => new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z));
+        internal static Vector3 Abs(Vector3 v) => new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z));
         static bool Overlap(Bounds a, Bounds b) =>
             Math.Abs(a.center.x - b.center.x) <= a.extents.x + b.extents.x && Math.Abs(a.center.y - b.center.y) <= a.extents.y + b.extents.y &&
             Math.Abs(a.center.z - b.center.z) <= a.extents.z + b.extents.z;

@@ -105,21 +105,14 @@ namespace UnityEngine
 
     public static class Application
     {
+        static string DataFolder => Path.Combine(AppContext.BaseDirectory, "Data");
+
         /// <summary>A folder beside the running program.</summary>
-        public static string dataPath
-        {
-            get
-            {
-                string path = Path.Combine(AppContext.BaseDirectory, "Data");
-                Directory.CreateDirectory(path);
-                return path;
-            }
-        }
+        public static string dataPath { get { Directory.CreateDirectory(DataFolder); return DataFolder; } }
 
         internal static void ClearData()
         {
-            string path = Path.Combine(AppContext.BaseDirectory, "Data");
-            if (Directory.Exists(path)) Directory.Delete(path, true);
+            if (Directory.Exists(DataFolder)) Directory.Delete(DataFolder, true);
         }
 
         /// <summary>Records and prints the address; no browser is opened.</summary>
