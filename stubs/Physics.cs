@@ -229,7 +229,7 @@ namespace UnityEngine
 
         internal static void Clear() { triggerPairs.Clear(); collisionPairs.Clear(); gravity = new Vector3(0, -9.81f, 0); }
 
-        static IEnumerable<Collider> Colliders() => Engine.ActiveComponents().OfType<Collider>().Where(c => c.Live).ToArray();
+        static Collider[] Colliders() => Engine.ActiveComponents().OfType<Collider>().Where(c => c.Live).ToArray();
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction query = QueryTriggerInteraction.UseGlobal) =>
             Raycast(origin, direction, out _, maxDistance, layerMask, query);
@@ -332,7 +332,7 @@ namespace UnityEngine
         /// <summary>One fixed step: bodies move (swept, pushed out of solid colliders), then collision and trigger messages.</summary>
         internal static void Simulate(float dt)
         {
-            var colliders = Colliders().ToArray();
+            var colliders = Colliders();
             var bodyOf = colliders.ToDictionary(c => c, c => c.attachedRigidbody);
             var boxes = colliders.ToDictionary(c => c, c => c.bounds);
             var contacts = new Dictionary<(int, int), (Collider, Collider, Vector3, Vector3)>();
