@@ -64,9 +64,8 @@ public class ChargeShot : MonoBehaviour
             }
             
         }
-        // Releasing fires only when damage is at least 6.75, the top of its range. With a lower
-        // value, letting go keeps the charge state.
-        if (isCharging && !Input.GetMouseButton(1) && damage >= 6.75f)
+        // Releasing fires the shot at the damage set in its 3 to 6.75 range.
+        if (isCharging && !Input.GetMouseButton(1))
         {
             shoot();
             anim.SetTrigger("AltShot");

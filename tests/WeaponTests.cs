@@ -158,6 +158,10 @@ public class WeaponTests : Play
         Assert.True(gun.enabled);
         Host.Run(0.2f);
         Assert.False(gun.enabled);
+        Player.guns[0].GetComponent<ChargeShot>().Set("damage", 3f);
+        Host.MouseButton(1, false);
+        Host.Frame();
+        Assert.True(gun.enabled);
     }
 
     [Fact]
