@@ -78,7 +78,7 @@ public class EndLevelScreen : MonoBehaviour
         }
         //Pour le temps 
         
-        int timeStep = (int)manager.totalLevelTime / (int)levelStockage.timer;
+        int timeStep = Mathf.Min((int)manager.totalLevelTime / (int)levelStockage.timer, 5);
         switch(timeStep)
         {
             case 0:

@@ -340,5 +340,9 @@ public class LevelTests : Play
         Assert.Equal("C", screen.Get<Text>("timeNote").text);
         Assert.Equal("P", screen.Get<Text>("killNote").text);
         Assert.Equal("Total : +300", screen.Get<Text>("moneyGained").text);
+        player.totalLevelTime = 400;
+        screen.AddMoney();
+        Assert.Equal("E", screen.Get<Text>("timeNote").text);
+        Assert.Equal("Total : +100", screen.Get<Text>("moneyGained").text);
     }
 }
