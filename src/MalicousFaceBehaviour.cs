@@ -71,11 +71,10 @@ public class MalicousFaceBehaviour : MonoBehaviour
         lineRenderer.startWidth = 0.7f;
         lineRenderer.endWidth = 0.7f;
         Ray ray = new Ray(transform.position, transform.forward);
-        // The mask is passed as the third argument, which is the ray's distance, so it does not
-        // act as a layer filter here.
+        // The ray ignores the room's layer and the face's own.
         int mask = 1 << LayerMask.NameToLayer("Room") | 1 << gameObject.layer;
         RaycastHit hit;
-        if (Physics.Raycast(ray, out hit, mask))
+        if (Physics.Raycast(ray, out hit, Mathf.Infinity, ~mask))
         {
             Coin coin = hit.collider.GetComponent<Coin>();
             if (coin != null)

@@ -70,6 +70,7 @@ public class EnemyTests : Play
             bar = Level.Bar(hud, "Hp");
             orange = Level.Bar(hud, "Orange");
             hud.Add<BossHpBarManager>(("orangeHpBar", orange), ("hpBar", bar), ("boss", boss), ("bossName", Level.Label(hud, "Name")));
+            Level.Zone("Room", new Vector3(0, 1, 4)).layer = Level.Layer("Room");
         });
         Host.Run(1);
         Assert.Equal(135, boss.transform.eulerAngles.y, 0);
