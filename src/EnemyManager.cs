@@ -74,6 +74,8 @@ public class EnemyManager : MonoBehaviour
             }
             else if(gameObject.tag == "Enemy" && agent != null && agent.enabled == true)
             {
+                // Off the navmesh the agent stops, so the ragdoll starts once.
+                agent.enabled = false;
                 TurnOnRagdoll();
             }
             if (anim != null)
