@@ -78,7 +78,7 @@ public class EnemyManager : MonoBehaviour
                 agent.enabled = false;
                 TurnOnRagdoll();
             }
-            if (anim != null)
+            if (anim != null && Time.deltaTime > 0)
             {
                 // Frame displacement divided by deltaTime gives the speed in units per second that
                 // drives the animator.

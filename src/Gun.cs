@@ -138,7 +138,10 @@ public class Gun : MonoBehaviour
         int mask = 1 << LayerMask.NameToLayer("Room")|1<<gameObject.layer; ; // Layers of the room and of the gun itself.
         mask = ~mask;// Collide against everything except those layers. The ~ operator inverts the bitmask.
 
-        anim.Play("Shoot");
+        if (anim != null)
+        {
+            anim.Play("Shoot");
+        }
         if (Physics.Raycast(fpsCam.transform.position, fpsCam.transform.forward, out hit, Mathf.Infinity, mask))
         {
             // Colliders with "Plank" in the name stop the ray with no effect, impact or trail.

@@ -96,6 +96,7 @@ public class MalicousFaceBehaviour : MonoBehaviour
             else
             {
                 Vector3[] poss = { transform.position, hit.point };
+                lineRenderer.positionCount = poss.Length;
                 lineRenderer.SetPositions(poss);
                 // Damage falls on the player if they stand within four units of where the beam
                 // lands.

@@ -78,9 +78,9 @@ public class ShootCore : MonoBehaviour
         playerManager.shakyCam(1,50);
         // Spawned one unit in front of the camera.
         GameObject core = Instantiate(corePrefab, Camera.main.transform.position + Camera.main.transform.forward, Quaternion.Euler(Camera.main.transform.rotation.eulerAngles.x, Camera.main.transform.rotation.eulerAngles.y, Camera.main.transform.rotation.eulerAngles.z));
-        // Launch speed scales with charge held, from 0 to 100; for example 0.466 s gives 50. Lerp
+        // Launch speed scales with charge held, from 0 to 100; half of chargeTime gives 50. Lerp
         // clamps the ratio at 1.
-        core.GetComponent<Rigidbody>().AddForce(core.transform.forward * 100 * Mathf.Lerp(0,1,charge/0.932f), ForceMode.VelocityChange);
+        core.GetComponent<Rigidbody>().AddForce(core.transform.forward * 100 * Mathf.Lerp(0,1,charge/chargeTime), ForceMode.VelocityChange);
         core.GetComponent<ShotgunCore>().damage = maxDmg;
     }
 }

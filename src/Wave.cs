@@ -36,7 +36,7 @@ public class Wave : MonoBehaviour
                 // s.
                 foreach(EnemyManager enemy in aliveEnemies)
                 {
-                    if (!enemy.gameObject.activeSelf)
+                    if (enemy != null && !enemy.gameObject.activeSelf)
                     {
                         enemy.gameObject.SetActive(true);
                         Destroy(Instantiate(spawnParticle, enemy.gameObject.transform.position, enemy.transform.rotation), 0.4f);
