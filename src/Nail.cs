@@ -105,17 +105,17 @@ public class Nail : MonoBehaviour
             BodyPartManager bodyPart = collision.gameObject.GetComponent<BodyPartManager>();
             if (bodyPart != null)
             {
-                int targetBodyPart = 40;
+                int toAdd = 40;
                 List<string> strings = new List<string>();
                 strings.Add("Shotgun\n");
                 // Enemies whose name contains "Malicious Face" take double damage.
                 if (manager.name.Contains("Malicious Face"))
                 {
-                    bodyPart.TakeDamage(damage * 2, this.transform.forward * 1000 , strings, targetBodyPart);
+                    bodyPart.TakeDamage(damage * 2, this.transform.forward * 1000 , strings, toAdd);
                 }
                 else
                 {
-                    bodyPart.TakeDamage(damage, this.transform.forward * 1000, strings, targetBodyPart);
+                    bodyPart.TakeDamage(damage, this.transform.forward * 1000, strings, toAdd);
                 }
             }
         }

@@ -141,13 +141,13 @@ public class PumpChargeShotgun : MonoBehaviour
             BodyPartManager bodyPart = col.gameObject.GetComponent<BodyPartManager>();
             if (bodyPart != null)
             {
-                // Same body part index and CoreEject tag that the nail uses for its 40 target.
-                int targetBodyPart = 40 ;
+                // A killing hit scores 40, as a nail hit does.
+                int toAdd = 40 ;
                 List<string> strings = new List<string>();
                 strings.Add("CoreEject\n");
                 // Push direction runs from the gun outward, scaled by 1000; a part at the gun's
                 // own position gets no push.
-                bodyPart.TakeDamage(10, (bodyPart.transform.position - this.transform.position) * 1000, strings, targetBodyPart);
+                bodyPart.TakeDamage(10, (bodyPart.transform.position - this.transform.position) * 1000, strings, toAdd);
             }
             else
             {

@@ -24,14 +24,14 @@ public class WeakSpot : MonoBehaviour
     {
         if (bodyString !="")
         {
-            // Weak spots use body part index 100, not the 40 used elsewhere.
-            int targetBodyPart = 100;
+            // A killing hit on a weak spot scores 100, not the 40 used elsewhere.
+            int toAdd = 100;
             List<string> strings = new List<string>();
             strings.Add(" +" + this.bodyString + "\n");
             if (bodyPart != null)
             {
                 // Damage is scaled by the multiplier, default 2, with no push force.
-                bodyPart.TakeDamage(damage * this.damageMultiplier, Vector3.zero, strings, targetBodyPart);
+                bodyPart.TakeDamage(damage * this.damageMultiplier, Vector3.zero, strings, toAdd);
             }
         }
     }
