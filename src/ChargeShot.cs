@@ -109,12 +109,12 @@ public class ChargeShot : MonoBehaviour
                 LineRendererShot rend = Instantiate(linePrefab, canonEnd.position, Camera.main.transform.rotation);
                 rend.pos.Add(canonEnd.position);
                 rend.pos.Add(hit.point);
-                List<Vector3> co = new List<Vector3>();
+                List<Vector3> lastCoinPos = new List<Vector3>();
 
-                coin.GetClosestTarget(co,damage);
-                foreach(Vector3 ba in co) 
+                coin.GetClosestTarget(lastCoinPos,damage);
+                foreach(Vector3 pos in lastCoinPos) 
                 { 
-                    rend.pos.Add(ba);  
+                    rend.pos.Add(pos);  
                 }
             }
             else if(bpm != null)

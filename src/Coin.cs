@@ -87,9 +87,9 @@ public class Coin : MonoBehaviour
             // The +40 Bounce is awarded after the deeper call returns, so coins further down the
             // chain score first.
             float bonus = 40;               
-            List<string> ba = new List<string>();
-            ba.Add(" +Bounce\n");
-            playerManager.AddScore(ba, bonus);
+            List<string> scoreStrings = new List<string>();
+            scoreStrings.Add(" +Bounce\n");
+            playerManager.AddScore(scoreStrings, bonus);
         }   
         else //Si il ny a plus de coin alors:;
         {

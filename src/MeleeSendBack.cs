@@ -51,10 +51,10 @@ public class MeleeSendBack : MonoBehaviour
         }
         else
         {
-            EnemyManager manByBmen = other.GetComponentInParent<EnemyManager>();
-            if(manByBmen != null)
+            EnemyManager enemy = other.GetComponentInParent<EnemyManager>();
+            if(enemy != null)
             {
-                if(manByBmen.GetHp() > 0)
+                if(enemy.GetHp() > 0)
                 {
                     BodyPartManager manager = other.GetComponent<BodyPartManager>();
                     if (manager != null)

@@ -284,7 +284,7 @@ public class PlayerMovementController : MonoBehaviour
 
                     // Within radius 4, every Rigidbody gets a 1000 impulse outward and
                     // DestructibleEnvironement objects are destroyed.
-                    Collider[] hittedAllies = Physics.OverlapSphere(transform.position, 4);
+                    Collider[] hitColliders = Physics.OverlapSphere(transform.position, 4);
 
                     GameObject temp = Instantiate(slamPrefab, transform.position, transform.rotation);
 
@@ -299,7 +299,7 @@ public class PlayerMovementController : MonoBehaviour
 
                     List<EnemyManager> touchedEnemy = new List<EnemyManager>();
 
-                    foreach (Collider c in hittedAllies)
+                    foreach (Collider c in hitColliders)
                     {
                         EnemyManager enemyTouched = c.gameObject.GetComponentInParent<EnemyManager>();
 
@@ -391,7 +391,7 @@ public class PlayerMovementController : MonoBehaviour
         {
             manager.stamina -= 66;
 
-            Collider[] hittedAllies = Physics.OverlapSphere(transform.position, 4);
+            Collider[] hitColliders = Physics.OverlapSphere(transform.position, 4);
 
             Destroy(Instantiate(slamPrefab, transform.position, transform.rotation), 3);
 
@@ -399,7 +399,7 @@ public class PlayerMovementController : MonoBehaviour
             // once.
             List<EnemyManager> touchedEnemy = new List<EnemyManager>();
 
-            foreach (Collider c in hittedAllies)
+            foreach (Collider c in hitColliders)
             {
                 EnemyManager enemyTouched = c.gameObject.GetComponentInParent<EnemyManager>();
 
