@@ -135,7 +135,7 @@ public class Gun : MonoBehaviour
         gunSource.Play();
         RaycastHit hit;
         // Example: Room on layer 9 and the gun on 8 gives 0x300, inverted so the ray ignores both.
-        int mask = 1 << LayerMask.NameToLayer("Room")|1<<gameObject.layer; ; // Layers of the room and of the gun itself.
+        int mask = 1 << LayerMask.NameToLayer("Room")|1<<gameObject.layer; // Layers of the room and of the gun itself.
         mask = ~mask;// Collide against everything except those layers. The ~ operator inverts the bitmask.
 
         if (anim != null)

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using static PlayerManager;
 
 /// <summary>
 /// Holds health, stamina, style rank, score and weapons, drives the HUD and camera shake, and saves

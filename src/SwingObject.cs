@@ -23,7 +23,6 @@ public class SwingObject : MonoBehaviour
             count = 0;
         }
         // x = sin(count°) × 15 and stays between -15 and 15; for example, count 90 gives x 15.
-        float tmp = Mathf.Sin(count*Mathf.PI/180)*max;
-        transform.position = new Vector3(tmp, transform.position.y, transform.position.z);
+        transform.position = new Vector3(Mathf.Sin(count*Mathf.PI/180)*max, transform.position.y, transform.position.z);
     }
 }

@@ -10,8 +10,8 @@ public class VolumeManager : MonoBehaviour
     void Start()
     {
         // Defaults: master and fx 100, music and sensitivity 60.
-        master.value = PlayerPrefs.GetFloat("MasterSound", 100); ;
-        fx.value = PlayerPrefs.GetFloat("FxSound", 100); ;
+        master.value = PlayerPrefs.GetFloat("MasterSound", 100);
+        fx.value = PlayerPrefs.GetFloat("FxSound", 100);
         music.value = PlayerPrefs.GetFloat("MusicSound", 60);
         sensi.value = PlayerPrefs.GetFloat("Mouse Sensi", 60);
     }
